@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class Achieves {
+	
+	public Achieves(){}
+
+	public int userId {get; set;}
+	
+	public string achievements {get; set;}
+}

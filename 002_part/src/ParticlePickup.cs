@@ -1,0 +1,8 @@
+[System.Serializable]
+public class ParticlePickup : UnityEngine.MonoBehaviour {
+	
+	/// <summary>
+	/// Empty entry point; this component holds no behaviour of its own.
+	/// </summary>
+	public virtual void  Main (){}
+}
