@@ -654,6 +654,7 @@ public class Backend : MonoBehaviour {
 		prefixes[2] = "rj";
 
 		if(Global.isOnline && PlayerInfo.Instance.isLogged && PlayerPrefs.GetInt("player") > 0){
+			OnSetTime += HandleOnSetTime;
 			for(int p = 0; p < prefixes.Length; p++){
 				for(int i = 0; i < 6; i++){
 					if(PlayerPrefs.HasKey(PlayerPrefs.GetInt("player") + "_" + prefixes[p] + "-" + i)){

@@ -26,6 +26,7 @@ public class MouseInputLoading : MonoBehaviour {
 		iTween.MoveTo(gameObject,iTween.Hash("delay",0.5f,"onComplete", "ChangeScene"));
 	}
 	void ChangeScene(){
-		Application.LoadLevel(Global.destScene);
+		Application.LoadLevel(LoadingInfo.nextScene ?? Global.destScene);
+		LoadingInfo.nextScene = null;
 	}
 }
