@@ -697,6 +697,7 @@ public class Backend : MonoBehaviour {
 			PlayerInfo.Instance.isLogged = false;
 			Debug.Log("Erro de conexao: " + www.error + " :" + timer);
 			messages.ShowConnectMessage();
+			canRollTimer = false;
 			timer = 0;
 			yield break;
 		}
@@ -736,6 +737,7 @@ public class Backend : MonoBehaviour {
 			PlayerInfo.Instance.isLogged = false;
 			Debug.Log("Erro de conexao: " + www.error + " :" + timer);
 			messages.ShowConnectMessage();
+			canRollTimer = false;
 			timer = 0;
 			yield break;
 		}
@@ -801,6 +803,7 @@ public class Backend : MonoBehaviour {
 			PlayerInfo.Instance.isLogged = false;
 			Debug.Log("Erro de conexao: " + www.error + " :" + timer);
 			messages.ShowConnectMessage();
+			canRollTimer = false;
 			timer = 0;
 			yield break;
 		}
