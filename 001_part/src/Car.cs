@@ -42,6 +42,10 @@ public class Car : MonoBehaviour {
 		audioController = GameObject.Find("AudioContainer").GetComponent<AudioController>();
 		// As AICar takes them: index 0 is the container itself, so the waypoints run from 1.
 		waypoints = waypointContainer.GetComponentsInChildren<Transform>();
+		// Ready for RaceControl's first step, which takes the starting position without a cue:
+		// the rivals of a time trial out of the ranking (as Update leaves them), the others placed.
+		if (name.IndexOf("" + Global.player) == -1 && Global.gameModes != "grandPrix") countWaypoint = -1;
+		else if (waypoints.Length > 1) FollowWaypoints();
 	}
 
 	void Update () {
