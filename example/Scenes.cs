@@ -182,6 +182,7 @@ public static class Scenes
 		GameObject friends = Obj("FacebookFriendsPainel", p);
 		SelecaoFriendFacebook sff = Add<SelecaoFriendFacebook>(friends);
 		sff.btnDireita = Button("BtnDireita", friends);
+		sff.btnDireita.controlIsEnabled = false; // UPGraph turns it on when there is a second page
 		SpriteText vazio = Text("FeedbackVazio", friends);
 		GameObject container = Obj("ContainerFriends", friends);
 
