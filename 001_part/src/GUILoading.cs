@@ -16,18 +16,7 @@ public class GUILoading : MonoBehaviour {
 	}
 
 	IEnumerator FadeIn(){
-		renderer.enabled = true;
-		for(float t = 0; t < time; t += Time.deltaTime){
-			SetAlpha(t / time);
-			yield return null;
-		}
-		SetAlpha(1);
+		yield return StartCoroutine(Utils.FadeIn(renderer, time));
 		if(OnHide != null) OnHide();
-	}
-
-	void SetAlpha(float alpha){
-		Color color = renderer.material.color;
-		color.a = alpha;
-		renderer.material.color = color;
 	}
 }

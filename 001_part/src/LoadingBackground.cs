@@ -14,18 +14,7 @@ public class LoadingBackground : MonoBehaviour {
 	}
 
 	IEnumerator FadeIn(float time){
-		renderer.enabled = true;
-		for(float t = 0; t < time; t += Time.deltaTime){
-			SetAlpha(t / time);
-			yield return null;
-		}
-		SetAlpha(1);
+		yield return StartCoroutine(Utils.FadeIn(renderer, time));
 		if(OnShow != null) OnShow();
-	}
-
-	void SetAlpha(float alpha){
-		Color color = renderer.material.color;
-		color.a = alpha;
-		renderer.material.color = color;
 	}
 }

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections;
 
 public class Utils {
 	/// <summary>
@@ -15,6 +16,22 @@ public class Utils {
 
 	public static void ShowObject(GameObject go){
 		SetRenderers(go, true);
+	}
+
+	// Fades the renderer's material in over time seconds (LoadingBackground, GUILoading).
+	public static IEnumerator FadeIn(Renderer renderer, float time){
+		renderer.enabled = true;
+		for(float t = 0; t < time; t += Time.deltaTime){
+			SetAlpha(renderer, t / time);
+			yield return null;
+		}
+		SetAlpha(renderer, 1);
+	}
+
+	static void SetAlpha(Renderer renderer, float alpha){
+		Color color = renderer.material.color;
+		color.a = alpha;
+		renderer.material.color = color;
 	}
 
 	// The object's renderers and its children's.
