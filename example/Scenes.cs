@@ -213,7 +213,7 @@ public static class Scenes
 	// ---- "sp", "df", "rj": the race (RaceInfo.ID picks one of the 6 layouts)
 	// One loop for every layout: 4 checkpoints on rays from the centre (0,0,0) - west, north, east,
 	// south - in the order a kart turning right meets them. A kart starting on the grid with
-	// `tilt 0.5` (held from the start) circles the centre at about 25 units, 8 s a lap.
+	// `tilt 0.5` (held from the start) circles through all four, about 8 s a lap.
 	const float Heading = -25f;
 	static readonly Vector3 Start = V(-18.4f, 0.5f, -3.1f), Back = V(0.4226f, 0f, -0.9063f);
 
