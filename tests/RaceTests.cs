@@ -171,6 +171,7 @@ public class RaceTests : GameTest
 	public void Ranking_ByWaypointCountThenDistance_CuesEachChange()
 	{
 		Race("grandPrix");
+		int passed = Kart(1).countWaypoint;
 		Freeze(0);
 		void Set(params float[] waypointAndDist)
 		{
@@ -187,6 +188,13 @@ public class RaceTests : GameTest
 		Assert.Equal(3, RaceInfo.playerPosition);
 		Set(6, 0.5f, 7, 9, 6, 1, 7, 3, 5, 0);
 		Set(8, 9, 7, 9, 6, 1, 7, 3, 5, 0);
+		Assert.Equal(1, RaceInfo.playerPosition);
+		// A rival passing a waypoint that the player has passed too stays behind it: no cue.
+		Kart(1).enabled = true;
+		Set(passed + 1, 15, passed, 0, 0, 0, 0, 0, 0, 0);
+		for (int i = 0; i < 200 && Kart(1).countWaypoint == passed; i++) Host.Step();
+		Host.Step();
+		Assert.Equal(passed + 1, Kart(1).countWaypoint);
 		Assert.Equal(1, RaceInfo.playerPosition);
 		Assert.Equal(new[] { "[sound] Position3", "[sound] Position1" }, Host.Lines.Where(l => l.StartsWith("[sound] Position")));
 	}
@@ -536,16 +544,21 @@ public class RaceTests : GameTest
 	[Fact]
 	public void Report_SavesStarsOpensTheNextCityAndSendsTheResult()
 	{
-		for (int i = 0; i < 5; i++) PlayerInfo.Instance.SavePistaStars("sp-" + i, 3);
-		RaceInfo.level = "sp-5";
+		void RaceOn(string level)
+		{
+			RaceInfo.level = level;
+			TracksManager tm = Race("grandPrix", GameRaces.Instance.GetRace(level).id);
+			Freeze(-1);
+			Finish(tm);
+			Host.Step();
+		}
+		for (int i = 0; i < 5; i++) PlayerInfo.Instance.SavePistaStars("sp-" + i, 1);
 		Global.carName = "Max";
-		TracksManager tm = Race("grandPrix", 5);
-		Freeze(-1);
-		Finish(tm);
-		Host.Step();
+		// sp-5 finished with 8 stars in all: df-0 needs 12 and stays closed.
+		RaceOn("sp-5");
 		Assert.Equal(3, PlayerInfo.Instance.GetPistaStars("sp-5"));
 		Assert.False(GameRaces.Instance.GetRace("sp-5").locked);
-		Assert.True(Unlocked("UnlockDF") && Unlocked("All3StarsSP") && !Unlocked("UnlockRJ"));
+		Assert.False(Unlocked("UnlockDF") || Unlocked("All3StarsSP"));
 		Assert.True(Said("[panel] ReportScreen"));
 		ReportScreen rs = Find<ReportScreen>("ReportScreen");
 		Assert.Equal(Utils.FormatTime(RaceInfo.raceTime), rs.txtTime.Text);
@@ -553,6 +566,10 @@ public class RaceTests : GameTest
 		Assert.All(rs.stars, s => Assert.True(s.gameObject.active && s.state == 1));
 		Assert.Equal(RaceInfo.raceTime, PlayerPrefs.GetFloat("1_sp-5"));
 		Assert.Equal("Max", PlayerPrefs.GetString("1_character"));
+		// Replays bring the stars to 16, then a replay of sp-4 to all 18 of the city: df-0 opens.
+		for (int i = 0; i < 4; i++) PlayerInfo.Instance.SavePistaStars("sp-" + i, 3);
+		RaceOn("sp-4");
+		Assert.True(Unlocked("UnlockDF") && Unlocked("All3StarsSP") && !Unlocked("UnlockRJ"));
 	}
 
 	[Theory]
@@ -578,7 +595,12 @@ public class RaceTests : GameTest
 	[Fact]
 	public void Post_FillsPublishesOnceAndGoesOnToTheReport()
 	{
+		// Logged in through Facebook (LoginFB's platform, Home's picture), then to the challenge
+		// through "Loading", which sets the platform from the device again.
 		Global.platform = "facebook";
+		Global.userTextures = new Texture2D(1, 1);
+		Host.LoadScene("Loading");
+		Assert.NotEqual("facebook", Global.platform);
 		TracksManager tm = Race();
 		Freeze(-1);
 		Finish(tm);

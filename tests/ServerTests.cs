@@ -21,7 +21,6 @@ public class ServerTests : GameTest, IDisposable
 		Global.friendsInitialised = Global.friendsInitialisedWithRecord = Global.isFriendWithRecord = false;
 		Global.friendsWhoPlay = "";
 		Global.textures = null;
-		Global.userTextures = null;
 		Global.canCheckGlobalTop100Achieve = false;
 	}
 

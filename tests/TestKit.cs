@@ -21,6 +21,7 @@ public abstract class GameTest
 		Global.gameModes = "timeTrial";
 		Global.player = 0;
 		LoadingInfo.nextScene = null;
+		Global.userTextures = null;
 		RaceInfo.canRace = RaceInfo.isRacing = RaceInfo.hasFinishedRace = false;
 		RaceInfo.raceTime = 0;
 	}

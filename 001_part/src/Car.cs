@@ -109,13 +109,15 @@ public class Car : MonoBehaviour {
 		Transform next = waypoints[nextWaypoint];
 		Transform prev = waypoints[nextWaypoint > 1 ? nextWaypoint - 1 : waypoints.Length - 1];
 		Vector3 to = Flat(next.position - transform.position);
-		distNextWay = to.magnitude;
-		headingNPC = Mathf.DeltaAngle(heading, Mathf.Atan2(to.x, to.z) * Mathf.Rad2Deg);
 		// Passed when near it or already beyond it on the way from the previous one.
-		if (distNextWay < WAYPOINT_RADIUS || Vector3.Dot(to, Flat(next.position - prev.position)) < 0f) {
+		if (to.magnitude < WAYPOINT_RADIUS || Vector3.Dot(to, Flat(next.position - prev.position)) < 0f) {
 			countWaypoint++;
 			nextWaypoint = nextWaypoint % (waypoints.Length - 1) + 1;
+			to = Flat(waypoints[nextWaypoint].position - transform.position);
 		}
+		// The distance to the waypoint that countWaypoint now points at, as RaceControl ranks by both.
+		distNextWay = to.magnitude;
+		headingNPC = Mathf.DeltaAngle(heading, Mathf.Atan2(to.x, to.z) * Mathf.Rad2Deg);
 	}
 
 	static Vector3 Flat (Vector3 v) {

@@ -48,7 +48,9 @@ public class HUD : MonoBehaviour {
 		}
 		if (RaceInfo.hasFinishedRace && !reportShown) {
 			reportShown = true;
-			if (Global.platform == "facebook") {
+			// A Facebook player: the platform LoginFB sets, or the picture Home loads after that login,
+			// which outlives the pass through "Loading" (it sets the platform from the device again).
+			if (Global.platform == "facebook" || Global.userTextures != null) {
 				pagesManager.BringIn("FacebookPost");
 				facebookPost.Enter();
 			} else {

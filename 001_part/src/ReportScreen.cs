@@ -19,9 +19,8 @@ public class ReportScreen : MonoBehaviour {
 		GameRaces.Instance.EnableRace(RaceInfo.level);
 
 		GameAchievements achievements = GameAchievements.Instance;
-		RaceVO next = GameRaces.Instance.GetNextRace(RaceInfo.level);
-		if (next != null && next.name == "df-0") achievements.UnlockAchievement(GameAchievements.UNLOCK_DF);
-		if (next != null && next.name == "rj-0") achievements.UnlockAchievement(GameAchievements.UNLOCK_RJ);
+		if (IsOpen("df-0")) achievements.UnlockAchievement(GameAchievements.UNLOCK_DF);
+		if (IsOpen("rj-0")) achievements.UnlockAchievement(GameAchievements.UNLOCK_RJ);
 		// Six tracks a city, three stars each.
 		if (info.GetStarsInCity(RaceInfo.city) >= 18) {
 			if (RaceInfo.city == "sp") achievements.UnlockAchievement(GameAchievements.ALL_3_STARS_SP);
@@ -30,9 +29,14 @@ public class ReportScreen : MonoBehaviour {
 		}
 	}
 
+	// Open as ItemPista and GameRaces.GetLastRacedRace read it: the previous track finished and the
+	// player's stars reaching the track's requirement.
+	static bool IsOpen (string name) {
+		return GameRaces.Instance.isPreviousEnabled(name) && PlayerInfo.Instance.stars >= GameRaces.Instance.GetRace(name).requirements;
+	}
+
 	public void Enter () {
 		bool grandPrix = Global.gameModes == "grandPrix";
-		RaceInfo.UpdateTimes();
 		int earned = grandPrix ? RaceInfo.GetAchievedStars() : 0;
 		txtTime.Text = Utils.FormatTime(RaceInfo.raceTime);
 		txtPosition.Text = RaceInfo.playerPosition.ToString();
