@@ -35,8 +35,8 @@ public static class Scenes
 	public static void RegisterAll()
 	{
 		Host.RegisterScene("Loading", Loading);
-		Host.RegisterScene("gui", Gui);
-		Host.RegisterScene("gui-hd-1", Gui);
+		Host.RegisterScene("gui", () => Gui(true));
+		Host.RegisterScene("gui-hd-1", () => Gui(false));
 		foreach (string city in Cities) Host.RegisterScene(city, Race);
 	}
 
@@ -132,8 +132,8 @@ public static class Scenes
 		Add<MeshRenderer>(Add<MouseInputLoading>("Loading").gameObject);
 	}
 
-	// ---- "gui" and "gui-hd-1": the menu
-	public static void Gui()
+	// ---- "gui" and "gui-hd-1": the menu; the friends panel only in "gui", where UPGraph wires it
+	public static void Gui(bool friendsPanel)
 	{
 		Common();
 		Audio<AudioControllerGui>();
@@ -178,6 +178,14 @@ public static class Scenes
 
 		Obj("SelecaoChar", p);
 
+		GameObject u = Obj("UPGraph");
+		UPGraph graph = Add<UPGraph>(u);
+		graph.debug = Text("Debug", u);
+		UPFriendSelector selector = Add<UPFriendSelector>(u);
+		selector.graph = graph;
+		selector.debug = graph.debug;
+		if (!friendsPanel) return;
+
 		// Friends: UPGraph lays out 15 copies of the friend button a page in ContainerFriends.
 		GameObject friends = Obj("FacebookFriendsPainel", p);
 		SelecaoFriendFacebook sff = Add<SelecaoFriendFacebook>(friends);
@@ -196,17 +204,10 @@ public static class Scenes
 		select.methodToInvoke = "mSelect";
 		select.scriptWithMethodToInvoke = avatar;
 
-		GameObject u = Obj("UPGraph");
-		UPGraph graph = Add<UPGraph>(u);
-		graph.FriendPrefab = prefab;
+		graph.FriendPrefab = selector.FriendPrefab = prefab;
 		graph.txtVazio = vazio;
 		graph.txtPaginacao = Text("Paginacao", friends);
-		graph.debug = Text("Debug", u);
 		sff.graph = graph;
-		UPFriendSelector selector = Add<UPFriendSelector>(u);
-		selector.graph = graph;
-		selector.debug = graph.debug;
-		selector.FriendPrefab = prefab;
 		selector.ContainerFriends = container;
 	}
 
@@ -279,7 +280,7 @@ public static class Scenes
 		// Scenery
 		DarkPlace dark = Add<DarkPlace>(Box(Obj("DarkPlace", null, V(18, 2, -18)), V(12, 4, 12), true));
 		dark.light = Add<Light>("Light", dark.gameObject, V(0, 5, 0));
-		Spawner spawner = Add<Spawner>(Box(Obj("Spawner", null, V(0, -30, 0)), V(240, 10, 240), true));
+		Spawner spawner = Add<Spawner>(Box(Obj("Spawner", null, V(0, -30, 0)), V(480, 10, 480), true)); // twice the ground: a kart flies on as it falls
 		spawner.car = tm.player[0].playerCar;
 		spawner.spawnNormal = spawner.spawnMirror = grid[0];
 		GameObject ponte = Obj("Ponte", null, V(-18, 4, 18));
@@ -299,9 +300,16 @@ public static class Scenes
 		var level = new CharacterConstruct.NPCLevel { vNPC = new int[1], vTransform = new[] { Obj("RivalSpot", null, V(10, 0.5f, 80)).transform } };
 		construct.vNPCLevel = Enumerable.Repeat(level, Global.levelActive + 1).ToArray();
 
+		// AICar turns too wide for the ring (about 19 m): its own loop of radius 30, left-handed,
+		// whose container (waypoint 0) is its first point.
+		GameObject aiWaypoints = Obj("AIWaypoints", null, V(0, 0.5f, 30));
+		for (int i = 1; i < 8; i++) {
+			float a = -45 * i * Mathf.Deg2Rad;
+			Obj("AW" + i, aiWaypoints, V(30 * Mathf.Sin(a), 0, 30 * Mathf.Cos(a) - 30));
+		}
 		AICar ai = Add<AICar>("AICar", null, V(25, 0.5f, 0));
 		Add<CharacterController>(ai.gameObject);
-		ai.waypointContainer = waypoints;
+		ai.waypointContainer = aiWaypoints;
 		ai.sombraTransform = Obj("AIShadow", ai.gameObject).transform;
 		ai.sombraHit = Obj("AIHit", ai.gameObject).transform;
 		Add<AutoDestruct>("Smoke", null, Start).lifespan = 3;
