@@ -54,6 +54,7 @@ public class ServerTests : GameTest, IDisposable
 	{
 		Backend b = Open();
 		b.Connect();
+		Host.Step();
 		b.Login(nick);
 		Host.Step(2);
 		return b;
@@ -114,6 +115,7 @@ public class ServerTests : GameTest, IDisposable
 		graph.gameObject.SendMessage("SetFBUserDataFromJS", "200%Bia%pic%female");
 		Host.Step(2);
 		b.SetTime(Id, "sp-0", 50f, "link");
+		Host.Step(2);
 		graph.gameObject.SendMessage("SetFBFriendsWhoPlayUidOnlyFromJS", "200");
 		graph.gameObject.SendMessage("SetFBUserDataFromJS", "300%Caio%pic%male");
 		Host.Step(2);
@@ -178,6 +180,7 @@ public class ServerTests : GameTest, IDisposable
 		b.LoginFB("200", "Bia");
 		Host.Step(2);
 		b.SetTime(Id, "df-1", 55f, "pink");
+		Host.Step(2);
 		b.LoginFB("300", "Caio");
 		Host.Step(2);
 		b.StartCoroutine(b.SetFBFriendsDirect(new object[] { Id, "200" }));
@@ -243,19 +246,24 @@ public class ServerTests : GameTest, IDisposable
 		Assert.Equal(62.5, Convert.ToDouble(me["time"]));
 	}
 
-	// Job 33 (times re-sent on login, OnUpdatePlayerData) and 34 (GetAllTracksTimes).
+	// Job 33 (times re-sent on login, OnUpdatePlayerData once after all their answers) and 34 (GetAllTracksTimes).
 	[Fact]
 	public void Login_ResendsStoredTimes_AllTracksTimesReturnsThem()
 	{
-		PlayerPrefs.SetFloat("1_sp-0", 50f);
+		Backend b = LoggedIn();
+		int answers = 0;
+		var raisedAfter = new List<int>();
+		b.OnSetTime += d => answers++;
+		b.OnUpdatePlayerData += d => raisedAfter.Add(answers);
+		// No time was re-sent at that login: a race's SetTime raises nothing.
+		b.SetTime(Id, "sp-0", 50f, "link");
+		Host.Step(2);
+		Assert.Empty(raisedAfter);
+
 		PlayerPrefs.SetFloat("1_df-2", 70f);
-		Backend b = Open();
-		int raised = 0;
-		b.OnUpdatePlayerData += d => raised++;
-		b.Connect();
 		b.Login("ana");
 		Host.Step(2);
-		Assert.Equal(1, raised);
+		Assert.Equal(new[] { 3 }, raisedAfter);
 
 		List<object> got = null;
 		b.OnGetAllTimes += l => got = l;
@@ -299,10 +307,14 @@ public class ServerTests : GameTest, IDisposable
 		b.Connect();
 		for (int i = 0; i < faster; i++)
 		{
+			Host.Step();
 			b.Login("p" + i);
+			Host.Step();
 			b.SetTime(Id, track, 10f + i, "link");
 		}
+		Host.Step();
 		b.Login("me");
+		Host.Step();
 		b.SetTime(Id, track, 500f, "link");
 		Host.Step(2);
 

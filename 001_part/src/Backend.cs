@@ -654,10 +654,11 @@ public class Backend : MonoBehaviour {
 		prefixes[2] = "rj";
 
 		if(Global.isOnline && PlayerInfo.Instance.isLogged && PlayerPrefs.GetInt("player") > 0){
-			OnSetTime += HandleOnSetTime;
 			for(int p = 0; p < prefixes.Length; p++){
 				for(int i = 0; i < 6; i++){
 					if(PlayerPrefs.HasKey(PlayerPrefs.GetInt("player") + "_" + prefixes[p] + "-" + i)){
+						// Once, with the first time re-sent, before SetTime hands OnSetTime on.
+						if(totalPlayerTracks <= currentTrackSeted) OnSetTime += HandleOnSetTime;
 						totalPlayerTracks += 1;
 						SetTime(PlayerPrefs.GetInt("player"), prefixes[p] + "-" + i, PlayerPrefs.GetFloat(PlayerPrefs.GetInt("player") + "_" + prefixes[p] + "-" + i), PlayerPrefs.GetString(PlayerInfo.Instance.ID + "_character"));
 					}

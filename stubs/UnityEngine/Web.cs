@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine: WWW and WWWForm. The request is made when the WWW is created.
+// Stand-in for the Unity engine: WWW and WWWForm. The request is made when the WWW is created; as in
+// Unity, its result shows from the next frame on.
 // WWW_HOSTS ("host=127.0.0.1:port,...") points a host named in the code at this machine; any other
 // host that is not loopback fails at once, sending nothing.
 using System;
@@ -19,11 +20,14 @@ namespace UnityEngine
 	{
 		static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
 
-		public bool isDone => true;
-		public string error { get; }
-		public byte[] bytes { get; } = new byte[0];
-		public string text => System.Text.Encoding.UTF8.GetString(bytes);
-		public Texture2D texture => new Texture2D(1, 1);
+		readonly int doneFrame = Engine.frame + 1;
+		readonly string failure;
+		readonly byte[] bytes = new byte[0];
+
+		public bool isDone => Engine.frame >= doneFrame;
+		public string error => isDone ? failure : null;
+		public string text => isDone ? System.Text.Encoding.UTF8.GetString(bytes) : "";
+		public Texture2D texture => isDone ? new Texture2D(1, 1) : null;
 
 		public WWW(string url) : this(url, null) { }
 
@@ -35,16 +39,16 @@ namespace UnityEngine
 				string mapped = (Environment.GetEnvironmentVariable("WWW_HOSTS") ?? "").Split(',')
 					.Select(e => e.Split('=')).Where(e => e.Length == 2 && e[0].Trim() == uri.Host).Select(e => e[1].Trim()).FirstOrDefault();
 				if (mapped != null) uri = new Uri("http://" + mapped + uri.PathAndQuery);
-				else if (!uri.IsLoopback) { error = "Couldn't resolve host " + uri.Host; return; }
+				else if (!uri.IsLoopback) { failure = "Couldn't resolve host " + uri.Host; return; }
 				HttpResponseMessage response = form == null
 					? client.GetAsync(uri).Result
 					: client.PostAsync(uri, new FormUrlEncodedContent(form.fields)).Result;
 				bytes = response.Content.ReadAsByteArrayAsync().Result;
-				if ((int)response.StatusCode >= 400) error = (int)response.StatusCode + " " + response.ReasonPhrase;
+				if ((int)response.StatusCode >= 400) failure = (int)response.StatusCode + " " + response.ReasonPhrase;
 			}
 			catch (Exception e)
 			{
-				error = (e is AggregateException a ? a.InnerException : e).Message;
+				failure = (e is AggregateException a ? a.InnerException : e).Message;
 			}
 		}
 	}
