@@ -367,6 +367,9 @@ public class MenuTests : GameTest
 		Host.Run(0.4f);
 		Assert.Null(GameObject.Find("friendPrefab0"));
 		Assert.Equal(("FRIEND Q", "2/2"), (Avatar(16).friendName.Text, graph.txtPaginacao.Text));
+		Get<UIButton>("BtnDireita").SendPointer(EVT.PRESS);
+		Host.Run(0.4f);
+		Assert.Equal(("FRIEND A", "1/2"), (Avatar(0).friendName.Text, graph.txtPaginacao.Text));
 	}
 
 	// An empty friends list says so.

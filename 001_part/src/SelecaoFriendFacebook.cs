@@ -1,8 +1,9 @@
 using UnityEngine;
+using System.Collections;
 
 /// <summary>
 /// Friends panel on "FacebookFriendsPainel": lists the friends through UPGraph, pages on with
-/// btnDireita and starts the challenge race with Play.
+/// btnDireita (back to the first page after the last) and starts the challenge race with Play.
 /// </summary>
 public class SelecaoFriendFacebook : MonoBehaviour {
 	public UIButton btnDireita;
@@ -30,7 +31,8 @@ public class SelecaoFriendFacebook : MonoBehaviour {
 	void BtnDireitaInput(ref POINTER_INFO ptr){
 		if(ptr.evt == POINTER_INFO.INPUT_EVENT.PRESS && btnDireita.controlIsEnabled){
 			graph.removeFriends();
-			graph.page++;
+			ArrayList friends = Global.isFriendWithRecord ? Global.friendsWithRecord : Global.friends;
+			graph.page = (graph.page + 1) * 15 < friends.Count ? graph.page + 1 : 0;
 			graph.StartCoroutine(graph.montaFriends());
 		}
 	}
