@@ -11,7 +11,6 @@ public abstract class GameTest
 	{
 		GameOptions.Instance.SetLanguage(GameOptions.LANGUAGE_PORTUGUESE);
 		Host.Reset();
-		PlayerPrefs.DeleteAll();
 		Scenes.RegisterAll();
 		PlayerInfo.Instance.ID = 1;
 		PlayerInfo.Instance.isLogged = false;

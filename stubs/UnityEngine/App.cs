@@ -60,7 +60,7 @@ namespace UnityEngine
 	public static class Input
 	{
 		public static float GetAxis(string axisName) => Host.axes.TryGetValue(axisName, out float v) ? v : 0f;
-		public static bool GetButtonDown(string buttonName) => Host.buttons.TryGetValue(buttonName, out int f) && f == Engine.frame;
+		public static bool GetButtonDown(string buttonName) => false; // the host sets no buttons
 		public static Vector3 acceleration => Host.Acceleration;
 		public static int touchCount => Host.touch.HasValue ? 1 : 0;
 		public static Touch GetTouch(int index) => new Touch { position = Host.touch.Value };
@@ -95,7 +95,6 @@ namespace UnityEngine
 		public static void SetString(string key, string value) => Set(key, "string", value);
 		public static bool HasKey(string key) => Prefs.ContainsKey(key);
 		public static void DeleteKey(string key) => Prefs.Remove(key);
-		public static void DeleteAll() => Prefs.Clear();
 
 		public static void Save()
 		{

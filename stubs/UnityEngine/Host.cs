@@ -15,7 +15,6 @@ namespace UnityEngine
 		public static readonly List<string> PageCalls = new List<string>();
 		public static Vector3 Acceleration;
 		internal static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
-		internal static readonly Dictionary<string, int> buttons = new Dictionary<string, int>();
 		internal static Vector2? touch;
 
 		public static void RegisterScene(string name, Action build) => Engine.scenes[name] = build;
@@ -25,7 +24,6 @@ namespace UnityEngine
 		public static GameObject Prefab(GameObject go) { go.transform.parent = null; go.prefab = true; return go; }
 		public static void Print(string line) { Console.WriteLine(line); Lines.Add(line); }
 		public static void SetAxis(string name, float v) => axes[name] = v;
-		public static void SetButton(string name, bool down) { if (down) buttons.TryAdd(name, Engine.frame + 1); else buttons.Remove(name); }
 		public static void Touch(Vector2? screenPos) => touch = screenPos;
 
 		public static void Reset()
@@ -37,7 +35,6 @@ namespace UnityEngine
 			Engine.contacts.Clear();
 			Engine.frame = 0;
 			axes.Clear();
-			buttons.Clear();
 			touch = null;
 			Acceleration = Vector3.zero;
 			Lines.Clear();
@@ -257,13 +254,14 @@ namespace UnityEngine
 		}
 
 		// ---- Instantiate: copy the hierarchy and its components, then point references inside it at the copies
-		internal static Object Clone(Object original, Vector3? position, Quaternion? rotation)
+		internal static Object Clone(Object original, Vector3 position, Quaternion rotation)
 		{
 			GameObject source = original as GameObject ?? ((Component)original).gameObject;
 			var map = new Dictionary<Object, Object>();
 			GameObject copy = CopyObject(source, map);
 			copy.name = source.name + "(Clone)";
-			if (position.HasValue) { copy.transform.position = position.Value; copy.transform.rotation = rotation.Value; }
+			copy.transform.position = position;
+			copy.transform.rotation = rotation;
 			foreach (var pair in map)
 				if (pair.Key is Component c && !(c is Transform))
 					CopyFields(c, pair.Value, c.GetType(), map);

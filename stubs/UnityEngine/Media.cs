@@ -123,8 +123,8 @@ namespace UnityEngine
 			string file = Directory.GetFiles(dir, Path.GetFileName(full) + ".*").FirstOrDefault();
 			Object o = Path.GetExtension(file ?? "").ToLowerInvariant() switch
 			{
-				".wav" or ".mp3" or ".ogg" => new AudioClip(),
-				".png" or ".jpg" => new Texture2D(1, 1),
+				".wav" => new AudioClip(),
+				".png" => new Texture2D(1, 1),
 				_ => null
 			};
 			if (o == null || !type.IsInstanceOfType(o)) return null;

@@ -30,7 +30,6 @@ namespace UnityEngine
 			if (obj) Engine.destroys.Add((obj, Time.time + t));
 		}
 
-		public static Object Instantiate(Object original) => Engine.Clone(original, null, null);
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Engine.Clone(original, position, rotation);
 
 		public static Object[] FindObjectsOfType(Type type) =>

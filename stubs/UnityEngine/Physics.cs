@@ -56,7 +56,6 @@ namespace UnityEngine
 		public Vector3 point, normal;
 		public float distance;
 		public Collider collider;
-		public Transform transform => collider.transform;
 	}
 
 	public static class Physics
