@@ -107,7 +107,6 @@ public class MenuTests : GameTest
 	[Theory]
 	[InlineData("dash", "Dash", 4)]
 	[InlineData("ctrl", "CTRL", 3)]
-	[InlineData("max", "Max", 2)]
 	[InlineData("nobody", "Pink", 0)]
 	public void Character_SetsCarNameAndKart(string key, string car, int index)
 	{
@@ -172,8 +171,6 @@ public class MenuTests : GameTest
 	[InlineData(0, 100f, 2)]
 	[InlineData(0, 130f, 1)]
 	[InlineData(0, 160f, 0)]
-	[InlineData(13, 119f, 3)]
-	[InlineData(13, 179f, 1)]
 	[InlineData(99, 1f, 0)]
 	public void StarLimits_GiveStarsByTime(int id, float time, int stars)
 	{

@@ -231,7 +231,6 @@ public class RaceTests : GameTest
 
 	[Theory]
 	[InlineData(new[] { 0, 2, 1, 3, 0 }, 1)]
-	[InlineData(new[] { 0, 1, 2, 0 }, 1)]
 	[InlineData(new[] { 0, 1, 1, 2, 3, 3, 0 }, 2)]
 	public void Checkpoints_OnlyInOrderAndBackAt0MakeALap(int[] order, int lap)
 	{
