@@ -537,6 +537,11 @@ public class RaceTests : GameTest
 		}
 		Assert.True(top > 3.5f);
 		Assert.Equal(0.5f, ai.transform.position.y, 2);
+		// After a while on the ground, over an edge it starts falling from rest.
+		Host.Run(3);
+		Put(ai, new Vector3(200, 0, 200));
+		Host.Step();
+		Assert.True(ai.transform.position.y > 0.45f);
 	}
 
 	// ---- job 25

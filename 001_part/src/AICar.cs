@@ -64,6 +64,8 @@ public class AICar : MonoBehaviour {
         CollisionFlags flags = controller.Move(newPosition);
         // The kart counts as grounded only when this Move touched something below.
         grounded = (((int)flags&(int)CollisionFlags.CollidedBelow) != 0);
+        // On the ground the fall starts again from rest.
+        if(grounded && verticalSpeed < 0) verticalSpeed = 0;
 		eulerCar = sombraTransform.localEulerAngles;
 		eulerCar.y = this.transform.localEulerAngles.y;
 		sombraTransform.localEulerAngles = eulerCar;
