@@ -391,15 +391,13 @@ public class RaceTests : GameTest
 		Assert.NotNull(GameObject.Find("Driver1Low"));
 	}
 
-	[Fact]
-	public void Animation2_BlendsTurnAndTurbo_AndSetsTheFieldOfView()
+	static AnimationChar2 Animated(string name, bool player, float speed)
 	{
-		Scenes.Add<Camera>("Main Camera").gameObject.tag = "MainCamera";
-		GameObject k = Scenes.Obj("Kart");
+		GameObject k = Scenes.Obj(name);
 		Car car = Scenes.Add<Car>(k);
 		car.enabled = false;
-		car.player = true;
-		car.currentSpeed = 25;
+		car.player = player;
+		car.currentSpeed = speed;
 		car.directionLatency = 30;
 		AnimationChar2 a = Scenes.Add<AnimationChar2>(k);
 		a.car = car;
@@ -407,6 +405,15 @@ public class RaceTests : GameTest
 		a.moveJoystick = Scenes.Add<InputJoystick>(k);
 		foreach (var f in typeof(AnimationChar2).GetFields().Where(f => f.FieldType == typeof(Transform)))
 			f.SetValue(a, Scenes.Obj(f.Name, k).transform);
+		return a;
+	}
+
+	[Fact]
+	public void Animation2_BlendsTurnAndTurbo_AndSetsTheFieldOfView()
+	{
+		Scenes.Add<Camera>("Main Camera").gameObject.tag = "MainCamera";
+		AnimationChar2 a = Animated("Kart", true, 25);
+		Animated("Rival", false, 20); // updated after the player's kart: the view stays the player's
 		Host.SetAxis("Horizontal", 1);
 		Host.Run(2);
 		Assert.Equal(60f, Camera.main.fieldOfView, 2);
@@ -414,6 +421,14 @@ public class RaceTests : GameTest
 		Assert.Equal(1f, a.charAnimation["RunDireita"].weight);
 		Assert.InRange(a.charAnimation["DriftDireita"].weight, 0.5f, 0.8f);
 		Assert.True(a.charAnimation["TurboReto"].weight > 0.2f && a.sfxDriftDScale.localScale.x > 0);
+
+		// In a turbo, a turn one way and then the other: each side's turbo pose grows in turn.
+		a.car.bTurbo = true;
+		Host.Run(2);
+		Assert.True(a.charAnimation["TurboDireita"].weight > 0.3f);
+		Host.SetAxis("Horizontal", -1);
+		Host.Run(6);
+		Assert.True(a.charAnimation["TurboEsquerda"].weight > 0.3f);
 	}
 
 	// ---- job 22

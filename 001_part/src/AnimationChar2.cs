@@ -168,7 +168,7 @@ public class AnimationChar2 : MonoBehaviour
             newScaleDrift = 0;
         }
 
-        if (Input.GetButtonDown("Fire1"))
+        if (car.player && Input.GetButtonDown("Fire1"))
         {
             charAnimation.animation.CrossFade("RunInicio");
         }
@@ -213,11 +213,11 @@ public class AnimationChar2 : MonoBehaviour
 
         if (inputJoy > 0)
         {
-            // The right turbo pose grows only after the left one has fully faded. It stops once it
-            // reaches driftEasing/60.
+            // The right turbo pose grows only after the left one has faded (the easing above only
+            // nears 0, so below 0.01 counts). It stops once it reaches driftEasing/60.
             if (car.currentSpeed > car.MAX_SPEED && car.bTurbo)
             {
-                if (charAnimation.animation["TurboEsquerda"].weight <= 0)
+                if (charAnimation.animation["TurboEsquerda"].weight < 0.01f)
                 {
                     charAnimation.animation["TurboEsquerda"].weight = 0;
                     if (charAnimation.animation["TurboDireita"].weight < driftEasing / 60f)
@@ -257,7 +257,7 @@ public class AnimationChar2 : MonoBehaviour
             if (car.currentSpeed > car.MAX_SPEED && car.bTurbo)
             {
                 // Mirror of the right-turn turbo case.
-                if (charAnimation.animation["TurboDireita"].weight <= 0)
+                if (charAnimation.animation["TurboDireita"].weight < 0.01f)
                 {
                     charAnimation.animation["TurboDireita"].weight = 0;
 
@@ -301,6 +301,8 @@ public class AnimationChar2 : MonoBehaviour
         skidE.transform.position = sfxDriftDRef.transform.position;
         skidD.transform.position = sfxDriftERef.transform.position;
 
+        // Only the player's car sets the camera's field of view.
+        if (!car.player) return;
         if (car.currentSpeed > car.MAX_SPEED)
         {
             // The field of view is 50 at MAX_SPEED and 70 at MAX_SPEED_TURBO, so halfway gives 60.
