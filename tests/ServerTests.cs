@@ -273,6 +273,29 @@ public class ServerTests : GameTest, IDisposable
 			got.Cast<IDictionary>().Select(r => r["track"] + ":" + Convert.ToDouble(r["time"])));
 	}
 
+	// A later login counts only its own re-sent times, though every track is timed (each time also
+	// sends the global one, whose answers count too).
+	[Fact]
+	public void Login_Again_CountsItsOwnResentTimes()
+	{
+		Backend b = LoggedIn();
+		foreach (string c in new[] { "sp", "df", "rj" })
+			for (int i = 0; i < 6; i++) PlayerPrefs.SetFloat("1_" + c + "-" + i, 60f);
+		int answers = 0;
+		var raisedAfter = new List<int>();
+		b.OnSetTime += d => answers++;
+		b.OnUpdatePlayerData += d => raisedAfter.Add(answers);
+		b.Login("ana");
+		Host.Step(2);
+		Assert.Equal(18, raisedAfter.First());
+
+		answers = 0;
+		raisedAfter.Clear();
+		b.Login("ana");
+		Host.Step(2);
+		Assert.Equal(18, raisedAfter.First());
+	}
+
 	// Job 33/34: the global time goes up only once every track has a time; top 100 overall unlocks GlobalRanking100.
 	[Theory]
 	[InlineData(17, true)]
@@ -326,20 +349,25 @@ public class ServerTests : GameTest, IDisposable
 		Assert.Equal(unlocked, PlayerPrefs.HasKey(Id + "_" + achievement));
 	}
 
-	// Job 35: the achievements' lock string goes to the server.
+	// Job 35: the achievements' lock string goes to the server; sent with a time in one frame (as the
+	// report does), each answer reaches its own caller.
 	[Fact]
 	public void SendAchievements_SendsLockString()
 	{
 		Backend b = LoggedIn();
 		GameAchievements.Instance.UnlockAchievement(GameAchievements.GOOD_LANDER);
-		IDictionary got = null;
-		b.OnSendAchievements += d => got = d;
+		var got = new List<IDictionary>();
+		int times = 0;
+		b.OnSetTime += d => times++;
+		b.OnSendAchievements += d => got.Add(d);
+		b.SetTime(Id, "sp-0", 50f, "link");
 		b.SendAchievements(Id);
 		Host.Step(2);
 
 		string locks = string.Join(",", Enumerable.Range(0, 19).Select(i => i == 5 ? "1" : "0"));
 		Assert.Equal(locks, PlayerPrefs.GetString("1_achieves"));
-		Assert.Equal(locks, got["achievements"]);
+		Assert.Equal(locks, Assert.Single(got)["achievements"]);
+		Assert.Equal(1, times);
 	}
 
 	// Requests that need the game online (and logged in) show the connect message and send nothing.

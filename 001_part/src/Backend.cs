@@ -127,7 +127,7 @@ public class Backend : MonoBehaviour {
 			
 			loggedUserNickname = nickname;
 			
-			OnPrivateLogin += LoginResult;
+			OnPrivateLogin = LoginResult;
 
 			RetrieveDataCallback = OnPrivateLogin;
 
@@ -156,7 +156,7 @@ public class Backend : MonoBehaviour {
 		
 		loggedUserNickname = name;
 		
-		OnPrivateLogin += LoginResult;
+		OnPrivateLogin = LoginResult;
 		
 		RetrieveDataCallback = OnPrivateLogin;
 		
@@ -654,6 +654,9 @@ public class Backend : MonoBehaviour {
 		prefixes[2] = "rj";
 
 		if(Global.isOnline && PlayerInfo.Instance.isLogged && PlayerPrefs.GetInt("player") > 0){
+			// Each login counts its own re-sent times.
+			totalPlayerTracks = currentTrackSeted = 0;
+			OnSetTime -= HandleOnSetTime;
 			for(int p = 0; p < prefixes.Length; p++){
 				for(int i = 0; i < 6; i++){
 					if(PlayerPrefs.HasKey(PlayerPrefs.GetInt("player") + "_" + prefixes[p] + "-" + i)){
@@ -682,13 +685,14 @@ public class Backend : MonoBehaviour {
 	//--- Generic Coroutine ---
 	IEnumerator RetrieveData (object[] parameters) {
 		string script = (string)parameters[1]; 
+		RetrieveDataDelegate callback = RetrieveDataCallback;
 
 		WWW www = new WWW(url + script, (WWWForm)parameters[0]);
 		
 		canRollTimer = true;
 		
 		while(!www.isDone && timer <= timeout){
-			yield return www;
+			yield return null;
 		}
 		
 		if(www.isDone && string.IsNullOrEmpty(www.error) && timer <= timeout){
@@ -711,8 +715,8 @@ public class Backend : MonoBehaviour {
 
 		messages.HideMessage();
 
-		if(RetrieveDataCallback != null){
-			RetrieveDataCallback(search);
+		if(callback != null){
+			callback(search);
 		}
 
 		timer = 0;
@@ -722,13 +726,14 @@ public class Backend : MonoBehaviour {
 	IEnumerator GetData(object[] parameters)
 	{
 		string script = (string)parameters[1]; 
+		GetDataDelegate callback = RankingCallbackEvent;
 		
 		WWW www = new WWW(url + script , (WWWForm)parameters[0]);
 		
 		canRollTimer = true;
 		
 		while(!www.isDone && timer <= timeout){
-			yield return www;
+			yield return null;
 		}
 		
 		if(www.isDone && string.IsNullOrEmpty(www.error) && timer <= timeout){
@@ -760,8 +765,8 @@ public class Backend : MonoBehaviour {
 		
 		messages.HideMessage();
 		
-		if(RankingCallbackEvent != null){
-			RankingCallbackEvent(list);
+		if(callback != null){
+			callback(list);
 		}
 
 		timer = 0;
@@ -794,7 +799,7 @@ public class Backend : MonoBehaviour {
 		canRollTimer = true;
 		
 		while(!www.isDone && timer <= timeout){
-			yield return www;
+			yield return null;
 		}
 		
 		if(www.isDone && string.IsNullOrEmpty(www.error) && timer <= timeout){
