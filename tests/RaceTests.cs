@@ -367,6 +367,9 @@ public class RaceTests : GameTest
 		Host.Acceleration = new Vector3(1, 0, 0);
 		Host.Run(2.5f);
 		Assert.False(Unlocked("Drift3Secs"));
+		// Each quad of the skid marks runs from one section to the next, the first of a ribbon too.
+		Vector3[] v = Find<Brushmarks>("Brushmarks").meshDuplicate.mesh.vertices;
+		Assert.All(Enumerable.Range(0, v.Length / 4), q => Assert.True((v[q * 4 + 2] - v[q * 4]).magnitude > 0.01f));
 	}
 
 	// ---- job 21

@@ -52,8 +52,8 @@ public class Brushmarks : MonoBehaviour {
 
             if (lastMark.lastIndex == -1)
             {
-                lastMark.posl = curMark.pos + xDir * markWidth * 0.5f;
-                lastMark.posr = curMark.pos - xDir * markWidth * 0.5f;
+                lastMark.posl = lastMark.pos + xDir * markWidth * 0.5f;
+                lastMark.posr = lastMark.pos - xDir * markWidth * 0.5f;
             }
         }
 
@@ -129,7 +129,7 @@ public class Brushmarks : MonoBehaviour {
 
 
 
-        Mesh mesh = new Mesh();
+        Mesh mesh;
 
         mesh = meshDuplicate.mesh;
 
