@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 using EVT = POINTER_INFO.INPUT_EVENT;
@@ -47,13 +46,11 @@ public class MenuTests : GameTest
 		Host.Run(0.4f);
 	}
 
-	// The achievement objects (Backend, pop-up), with the pop-up queue left empty by earlier tests.
+	// The achievement objects (Backend, pop-up).
 	static AchievementMessage Achieves()
 	{
 		Scenes.Common();
 		Host.Step();
-		((ArrayList)typeof(GameAchievements).GetField("tempAchievementsUnlocked", BindingFlags.NonPublic | BindingFlags.Instance)
-			.GetValue(GameAchievements.Instance)).Clear();
 		return Get<AchievementMessage>("BackendMessages/AchievementMessage");
 	}
 
@@ -273,6 +270,16 @@ public class MenuTests : GameTest
 		GameAchievements.Instance.UnlockAchievement("GoodLander");
 		Assert.False(Shown(popup.text));
 		Assert.Equal(1000, GameAchievements.Instance.GetAchievement("NoSuchOne").id);
+
+		// Later unlocks, one while the other's pop-ups show: each pop-up in turn, once.
+		GameAchievements.Instance.UnlockAchievement("Drift3Secs");
+		Host.Run(1);
+		GameAchievements.Instance.UnlockAchievement("NoCollision");
+		var seen = new List<string>();
+		for (int i = 0; i < 15; i++, Host.Run(1))
+			if (Shown(popup.text) && seen.LastOrDefault() != popup.text.Text) seen.Add(popup.text.Text);
+		Assert.Equal(new[] { "Drift de 3 segundos", AlertMessages.NewPapertoy(), "Uma corrida sem batidas", AlertMessages.NewWallpaper() }, seen);
+		Assert.False(Shown(popup.text));
 	}
 
 	// An unlocked achievement stays unlocked after the prefs are saved and read again.

@@ -85,9 +85,11 @@ public class GameAchievements
 			Achievement achieve = GetAchievement(name);
 			achieve.Unlock();
 
-			// The achievement name is queued before its extra reward messages, so pop-ups show in
+			// A pop-up left with its scene is gone, and with it what it still had to show.
+			if(!achievementMessage){ tempAchievementsUnlocked.Clear(); isShowingAlert = false; }
+			// The achievement's text is queued before its extra reward messages, so pop-ups show in
 			// that order.
-			tempAchievementsUnlocked.Add(achieve.name);
+			tempAchievementsUnlocked.Add(achieve.GetName());
 			
 			CheckAchiemeventsExtras(achieve);
 			AchievementUnlocked(achieve);
@@ -154,7 +156,8 @@ public class GameAchievements
 		
 		
 		// CheckNextAchievement runs when the message hides, dropping the shown item and showing
-		// the next.
+		// the next. It is subscribed once.
+		achievementMessage.OnHide -= CheckNextAchievement;
 		achievementMessage.OnHide += CheckNextAchievement;
 		
 		ShowAlert(achievement.GetName());
@@ -164,6 +167,7 @@ public class GameAchievements
 	{
 		
 		if(!isShowingAlert){
+			isShowingAlert = true;
 			achievementMessage.Show(name);
 		}
 	}
@@ -176,9 +180,10 @@ public class GameAchievements
 		// REQUEST NEXT IF THERE IS ONE
 		if(tempAchievementsUnlocked.Count > 0)
         {
-            // Entries are names or alert messages; ToString gives the shown text.
+            // Entries are achievement texts or alert messages; ToString gives the shown text.
             achievementMessage.Show(tempAchievementsUnlocked[0].ToString());
         }
+		else isShowingAlert = false;
 	}
 
 	
