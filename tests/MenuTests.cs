@@ -188,6 +188,7 @@ public class MenuTests : GameTest
 		Finish("sp-0", 2);
 		RaceInfo.level = "none";
 		Gui("grandPrix");
+		Assert.Equal("1", Get<SpriteText>("RankingPosition").Text);
 		Assert.Equal(new[] { 1, 1, 0 }, Item(0).stars.Select(s => s.state));
 		Assert.Equal(("normal", "disabled"), (Item(1).btn.toggleState, Item(2).btn.toggleState));
 		Assert.Equal("4", Item(2).requirementsTxt.Text);
@@ -374,6 +375,9 @@ public class MenuTests : GameTest
 		Get<UIButton>("BtnDireita").SendPointer(EVT.PRESS);
 		Host.Run(0.4f);
 		Assert.Equal(("FRIEND A", "1/2"), (Avatar(0).friendName.Text, graph.txtPaginacao.Text));
+		// Two friends of one name are both listed.
+		graph.gameObject.SendMessage("SetFBFriendsFromJS", "{\"data\":[{\"uid\":\"2\",\"name\":\"Ana\"},{\"uid\":\"1\",\"name\":\"Ana\"}]}");
+		Assert.Equal(new[] { "1", "2" }, Global.friends.Cast<IDictionary>().Select(d => (string)d["uid"]).OrderBy(u => u));
 	}
 
 	// An empty friends list says so.

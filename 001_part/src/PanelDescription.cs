@@ -52,7 +52,7 @@ public class PanelDescription : MonoBehaviour {
 	void SetTimes(){
 		playerTime.Text = Utils.FormatTime(RaceInfo.raceTime);
 		playerBestTime.Text = Utils.FormatTime(PlayerInfo.Instance.GetBestTime());
-		rankingPosition.Text = Utils.FormatTime(PlayerInfo.Instance.GetPlayerPosition());
+		rankingPosition.Text = PlayerInfo.Instance.GetPlayerPosition().ToString();
 	}
 	
 	void HideRequiredTimes(){

@@ -15,6 +15,7 @@ public class TextureLoader {
 	public IEnumerator LoadTexture ( string url ) {
 		texture = new Texture2D(1, 1);
 		texture.SetPixel(0, 0, Color.clear);
+		texture.Apply();
 		yield return 0;
 		WWW www = new WWW(url);
 		yield return www;

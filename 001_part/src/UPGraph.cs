@@ -235,9 +235,10 @@ public class UPGraph : MonoBehaviour {
 			i = 0;
 			for (i=0;i<Global.friends.Count;++i){
 				IDictionary<string, object> item = Global.friends[i] as IDictionary<string, object>;
-				// Maps each name to its index and collects the names. A name seen twice keeps the
-				// index of its last entry, so every sorted slot for that name gets that entry.
-				dictSort[item["name"]] = i;
+				// Maps each name to the indices of its entries, in order, and collects the names. A
+				// name seen twice has both entries, each sorted slot for it taking the next one.
+				if(!dictSort.Contains(item["name"])) dictSort[item["name"]] = new Queue();
+				((Queue)dictSort[item["name"]]).Enqueue(i);
 				arraySort.Add(item["name"]);
 			}
 			// ArrayList.Sort orders the name strings with the default comparer.
@@ -245,7 +246,7 @@ public class UPGraph : MonoBehaviour {
 			ArrayList newArraySort = new ArrayList();
 			i = 0;
 			for (i=0;i<arraySort.Count;++i){
-				int idx = (int)dictSort[arraySort[i]];
+				int idx = (int)((Queue)dictSort[arraySort[i]]).Dequeue();
 				newArraySort.Add(Global.friends[idx]);
 			}
 			Global.friends = newArraySort;

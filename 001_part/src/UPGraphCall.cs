@@ -29,7 +29,7 @@ public class UPGraphCall {
         
         if(fields != null){
 			foreach(KeyValuePair<string, object> kvp in fields) {
-				form.AddField( "up_" + kvp.Key, kvp.Value as string);
+				form.AddField( "up_" + kvp.Key, "" + kvp.Value);
 			}
 		}
 

@@ -58,6 +58,7 @@ namespace UnityEngine
 	{
 		public Texture2D(int width, int height) { }
 		public void SetPixel(int x, int y, Color color) { }
+		public void Apply() { }
 	}
 
 	public class Material : Object
