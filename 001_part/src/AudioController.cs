@@ -116,9 +116,9 @@ public class AudioController : MonoBehaviour {
 
     public void fadeTrilha( bool onoff )
     {
-        // After a finished race outside "gui" and "gui-hd-1", fades the Report track instead of
-        // the music. true fades to 0.7, false fades to 0, each over one second.
-        if( RaceInfo.hasFinishedRace && !Application.loadedLevelName.Equals( "gui" ) && !Application.loadedLevelName.Equals( "gui-hd-1" ) )
+        // After a finished race outside the menu scenes, fades the Report track instead of the
+        // music. true fades to 0.7, false fades to 0, each over one second.
+        if( RaceInfo.hasFinishedRace && !Application.loadedLevelName.Equals( "gui" ) && !Application.loadedLevelName.Equals( "gui-hd-1" ) && !Application.loadedLevelName.Equals( "guiFacebook" ) )
         {
             if( onoff )
             {
@@ -245,19 +245,22 @@ public class AudioController : MonoBehaviour {
                         VinhetaInicial.Play();
                     break;
                 case "WinFinal":
-                    // Music fades to 0 in one second. Report starts at once and rises to volume 1
-                    // over two seconds after a two second delay.
+                    // Music fades to 0 in one second. With music on, Report starts at once and rises
+                    // to volume 1 over two seconds after a two second delay.
                     iTween.AudioTo( Trilha.gameObject,
                                      iTween.Hash(   "delay", 0.0f,
                                                     "volume", 0,
                                                     "time", 1,
                                                     "transition", "linear" ) );
-                    iTween.AudioTo( Report.gameObject,
-                                    iTween.Hash(        "delay", 2.0f,
-                                                        "volume", 1,
-                                                        "time", 2,
-                                                        "transition", "linear" ) );
-                    Report.Play();
+                    if( Global.bMusic )
+                    {
+                        iTween.AudioTo( Report.gameObject,
+                                        iTween.Hash(        "delay", 2.0f,
+                                                            "volume", 1,
+                                                            "time", 2,
+                                                            "transition", "linear" ) );
+                        Report.Play();
+                    }
                     Win.Play();
                     break;
 				case "Win":
@@ -269,12 +272,15 @@ public class AudioController : MonoBehaviour {
                                                     "volume", 0,
                                                     "time", 1,
                                                     "transition", "linear" ) );
-                    iTween.AudioTo( Report.gameObject,
-                                    iTween.Hash(        "delay", 2.0f,
-                                                        "volume", 1,
-                                                        "time", 2,
-                                                        "transition", "linear" ) );
-                    Report.Play();
+                    if( Global.bMusic )
+                    {
+                        iTween.AudioTo( Report.gameObject,
+                                        iTween.Hash(        "delay", 2.0f,
+                                                            "volume", 1,
+                                                            "time", 2,
+                                                            "transition", "linear" ) );
+                        Report.Play();
+                    }
                     Loose.Play();
                     break;
                 case "Loose":

@@ -76,6 +76,7 @@ public class FacebookPost : MonoBehaviour {
 		if(prt.evt==POINTER_INFO.INPUT_EVENT.PRESS){
 			// ShowReport runs once the loading background is shown and then unsubscribes itself,
 			// so the page change happens once.
+			loadingBackground.OnShow -= ShowReport;
 			loadingBackground.OnShow += ShowReport;
 	        loadingBackground.Enter(0.5f);
 		}
@@ -149,6 +150,7 @@ public class FacebookPost : MonoBehaviour {
 			txtFeedback.Text = "Posted!";
 		}
 		submited = false;
+		loadingBackground.OnShow -= ShowReport;
 		loadingBackground.OnShow += ShowReport;
 		loadingBackground.Enter(0.5f);
 	}

@@ -34,7 +34,7 @@ public class HUD : MonoBehaviour {
 			yield return new WaitForSeconds(1f);
 		}
 		audioController.playAudio("BeepIntroGo");
-		audioController.fadeTrilha(true);
+		if (Global.bMusic) audioController.fadeTrilha(true);
 		RaceInfo.canRace = true;
 		GameObject.Find(Global.player + "Player").GetComponent<Car>().playAnimation("RunInicio");
 	}
