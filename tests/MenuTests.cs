@@ -8,7 +8,7 @@ using UnityEngine;
 using Xunit;
 using EVT = POINTER_INFO.INPUT_EVENT;
 
-// Menu, progress and Facebook (jobs 1-14 of JOBS.md) and the rules they rest on.
+// Menu, progress and Facebook, and the rules they rest on.
 public class MenuTests : GameTest
 {
 	static T Get<T>(string name) where T : Component => GameObject.Find(name).GetComponent<T>();
@@ -54,7 +54,7 @@ public class MenuTests : GameTest
 		return Get<AchievementMessage>("BackendMessages/AchievementMessage");
 	}
 
-	// Job 1: "Loading" picks the platform and opens the menu scene after 0.5 s.
+	// "Loading" picks the platform and opens the menu scene after 0.5 s.
 	[Fact]
 	public void Boot_OpensTheMenuAfterHalfASecond()
 	{
@@ -67,7 +67,7 @@ public class MenuTests : GameTest
 		Assert.Equal("ipad", Global.platform);
 	}
 
-	// Job 2: the overlay, then "Loading", then the scene asked for; IsFirstScene is true once.
+	// The overlay, then "Loading", then the scene asked for; IsFirstScene is true once.
 	[Fact]
 	public void SceneChange_GoesThroughLoadingToTheSceneAsked()
 	{
@@ -85,7 +85,7 @@ public class MenuTests : GameTest
 		Assert.False(SceneManager.Instance.IsFirstScene());
 	}
 
-	// Job 3: music and effects set the Global flags; the language goes to the page.
+	// Music and effects set the Global flags; the language goes to the page.
 	[Fact]
 	public void Options_SetSoundFlagsAndTellThePageTheLanguage()
 	{
@@ -100,7 +100,7 @@ public class MenuTests : GameTest
 		Assert.Equal("changeLang(en)", Host.PageCalls.Single());
 	}
 
-	// Job 4: a character sets the car name and the kart index; an unknown one gives index 0.
+	// A character sets the car name and the kart index; an unknown one gives index 0.
 	[Theory]
 	[InlineData("dash", "Dash", 4)]
 	[InlineData("ctrl", "CTRL", 3)]
@@ -113,7 +113,7 @@ public class MenuTests : GameTest
 		Assert.Equal(index, Global.player);
 	}
 
-	// Job 5: a quick race is the last open track, in grand prix with Link, with its star limits.
+	// A quick race is the last open track, in grand prix with Link, with its star limits.
 	[Fact]
 	public void QuickRace_RunsTheLastOpenTrack()
 	{
@@ -124,7 +124,7 @@ public class MenuTests : GameTest
 		Assert.Equal((210, 180, 150), (RaceInfo.firstStarRequirement, RaceInfo.secondStarRequirement, RaceInfo.thirdStarRequirement));
 	}
 
-	// Job 6: stars (a better score replaces the old one) and finished tracks are read back on the next run.
+	// Stars (a better score replaces the old one) and finished tracks are read back on the next run.
 	[Fact]
 	public void Progress_KeepsStarsAndFinishedTracksBetweenRuns()
 	{
@@ -162,7 +162,7 @@ public class MenuTests : GameTest
 		Assert.False(GameRaces.Instance.RacesCleared());
 	}
 
-	// Job 7: the star limits of a track give 3, 2, 1 and 0 stars; reset or an unknown track gives none.
+	// The star limits of a track give 3, 2, 1 and 0 stars; reset or an unknown track gives none.
 	[Theory]
 	[InlineData(0, 99.9f, 3)]
 	[InlineData(0, 100f, 2)]
@@ -181,7 +181,7 @@ public class MenuTests : GameTest
 		Assert.Equal(0, RaceInfo.GetAchievedStars());
 	}
 
-	// Job 8: items show stars and locks; background previews, the button selects and brings in "SelecaoChar".
+	// Items show stars and locks; background previews, the button selects and brings in "SelecaoChar".
 	[Fact]
 	public void TrackSelect_PreviewsAndSelectsAnOpenTrack()
 	{
@@ -255,7 +255,7 @@ public class MenuTests : GameTest
 		Assert.DoesNotContain("[panel] SelecaoChar", Host.Lines);
 	}
 
-	// Job 9: an unlock is kept, marks the backend lock string and shows its pop-up, then the wallpaper one.
+	// An unlock is kept, marks the backend lock string and shows its pop-up, then the wallpaper one.
 	[Fact]
 	public void Achievement_UnlocksOnceWithItsPopUps()
 	{
@@ -319,7 +319,7 @@ public class MenuTests : GameTest
 		Assert.False(GameAchievements.Instance.isAchievementsCleared());
 	}
 
-	// Job 10: messages in the language; a plain one stays, a result hides after its time.
+	// Messages in the language; a plain one stays, a result hides after its time.
 	[Theory]
 	[InlineData("pt", "Carregando...", "É preciso estar conectado à internet.", "Bom de pouso")]
 	[InlineData("en", "Loading...", "You need an internet connection.", "Good lander")]
@@ -354,7 +354,7 @@ public class MenuTests : GameTest
 		Assert.Equal(new[] { "Corri na pista sp-1!", "Meu tempo: 01:40.00. Desafiei Ana (01:30.00)" }, post);
 	}
 
-	// Job 11: the page is asked; its friends are sorted by name, laid 15 a page with names and pictures; btnDireita pages on.
+	// The page is asked; its friends are sorted by name, laid 15 a page with names and pictures; btnDireita pages on.
 	[Fact]
 	public void Friends_SortedAndLaidFifteenAPage()
 	{
@@ -391,7 +391,7 @@ public class MenuTests : GameTest
 		Assert.Null(GameObject.Find("friendPrefab0"));
 	}
 
-	// Job 12: a friend's button fills the challenge and opens the race of the city.
+	// A friend's button fills the challenge and opens the race of the city.
 	[Fact]
 	public void Challenge_FriendButtonOpensTheRace()
 	{
@@ -407,7 +407,7 @@ public class MenuTests : GameTest
 		Assert.Equal("sp", Application.loadedLevelName);
 	}
 
-	// Job 13: JSON nests objects and lists; a graph call asks the page and parses the answer it is given.
+	// JSON nests objects and lists; a graph call asks the page and parses the answer it is given.
 	[Fact]
 	public void GraphCall_AsksThePageAndParsesTheAnswer()
 	{
@@ -434,7 +434,7 @@ public class MenuTests : GameTest
 		}
 	}
 
-	// Job 13: the friend selector clears its page's buttons; the platform manager tells its listeners.
+	// The friend selector clears its page's buttons; the platform manager tells its listeners.
 	[Fact]
 	public void FriendSelectorAndPlatform_ClearPageAndDispatch()
 	{
@@ -452,7 +452,7 @@ public class MenuTests : GameTest
 		Assert.Equal(1, changes);
 	}
 
-	// Job 14: the menu music starts after 1 s and rises to 0.7; buttons play their sounds.
+	// The menu music starts after 1 s and rises to 0.7; buttons play their sounds.
 	[Fact]
 	public void MenuSound_StartsTheMusicAfterASecond()
 	{

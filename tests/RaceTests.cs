@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Jobs 15-26 (the race) and the rules they rest on, in the example's race scene.
+// The race and the rules it rests on, in the example's race scene.
 public class RaceTests : GameTest
 {
 	static readonly string[] FirstPlaces = { "FirstPlaceLink", "FirstPlacePink", "FirstPlaceMax", "FirstPlaceCtrl", "FirstPlaceDash" };
@@ -65,7 +65,7 @@ public class RaceTests : GameTest
 		Pass(tm, 0);
 	}
 
-	// ---- job 15
+	// ---- race start
 	[Fact]
 	public void RaceStart_LoadsTheLayoutShufflesTheGridAndCountsDown()
 	{
@@ -125,7 +125,7 @@ public class RaceTests : GameTest
 		Assert.NotNull(GameObject.Find("2Player/Extras"));
 	}
 
-	// ---- job 16
+	// ---- driving
 	[Fact]
 	public void Driving_PlayerTurnsByTiltAndRivalsFollowTheWaypoints()
 	{
@@ -199,7 +199,7 @@ public class RaceTests : GameTest
 		Assert.Equal(new[] { "[sound] Position3", "[sound] Position1" }, Host.Lines.Where(l => l.StartsWith("[sound] Position")));
 	}
 
-	// ---- job 17
+	// ---- laps and finish
 	[Fact]
 	public void Laps_CountInOrderAndTheLastFinishesTheRace()
 	{
@@ -266,7 +266,7 @@ public class RaceTests : GameTest
 		Assert.True(Said("[anim] Driver" + player + " " + anim));
 	}
 
-	// ---- job 18
+	// ---- jumps
 	[Theory]
 	[InlineData(0, "Ramp", 1.2f, 2.4f)]
 	[InlineData(1, "Mirror", 3.5f, 5f)]
@@ -312,7 +312,7 @@ public class RaceTests : GameTest
 		Assert.False(Said("[sound] BulletTime") || Said("[sound] HitFloor") || Unlocked("GoodLander") || rival.bTurbo);
 	}
 
-	// ---- job 19
+	// ---- walls and bridge
 	[Fact]
 	public void Walls_SlowAndCrash_BridgeLiftsTheCamera_CheckpointsHandedOn()
 	{
@@ -345,7 +345,7 @@ public class RaceTests : GameTest
 		Assert.Equal(2, tm.raceControl.nextCheckpoint);
 	}
 
-	// ---- job 20
+	// ---- drift
 	[Fact]
 	public void Drift_LaysSkidMarksAndUnlocksByHowLongItLasts()
 	{
@@ -372,7 +372,7 @@ public class RaceTests : GameTest
 		Assert.All(Enumerable.Range(0, v.Length / 4), q => Assert.True((v[q * 4 + 2] - v[q * 4]).magnitude > 0.01f));
 	}
 
-	// ---- job 21
+	// ---- animation
 	[Fact]
 	public void Animation_BlendsSpeedTurboAndSteering_AndSetsTheFieldOfView()
 	{
@@ -434,7 +434,7 @@ public class RaceTests : GameTest
 		Assert.True(a.charAnimation["TurboEsquerda"].weight > 0.3f);
 	}
 
-	// ---- job 22
+	// ---- sound
 	[Fact]
 	public void Sound_EngineAndAlarm_CharacterClips_MusicFades()
 	{
@@ -478,7 +478,7 @@ public class RaceTests : GameTest
 		Assert.Equal(clip, Find<AudioController>("AudioContainer").Trilha.clip.name);
 	}
 
-	// ---- job 23
+	// ---- scenery
 	[Fact]
 	public void Scenery_OnLoad_CollidersRiverRivalPickupsShadowsAndEffects()
 	{
@@ -535,7 +535,7 @@ public class RaceTests : GameTest
 		Assert.True(Said("[log] 1"));
 	}
 
-	// ---- job 24
+	// ---- AI kart
 	[Fact]
 	public void AICar_SteersToItsWaypoint_TakesTheNext_JumpsAndLands()
 	{
@@ -562,7 +562,7 @@ public class RaceTests : GameTest
 		Assert.True(ai.transform.position.y > 0.45f);
 	}
 
-	// ---- job 25
+	// ---- report
 	[Fact]
 	public void Report_SavesStarsOpensTheNextCityAndSendsTheResult()
 	{
@@ -613,7 +613,7 @@ public class RaceTests : GameTest
 		Assert.All(Find<ReportScreen>("ReportScreen").stars, s => Assert.Equal(mode == "grandPrix", s.gameObject.active));
 	}
 
-	// ---- job 26
+	// ---- post
 	[Fact]
 	public void Post_FillsPublishesOnceAndGoesOnToTheReport()
 	{

@@ -87,7 +87,7 @@ public class ServerTests : GameTest, IDisposable
 	static IDictionary Row(List<object> list, int id) =>
 		list.Cast<IDictionary>().Single(r => Convert.ToInt32(r["id"]) == id);
 
-	// Job 27: the page's answer to getUserInfo logs in with LoginFB, SetFriends, then Home shows the player.
+	// The page's answer to getUserInfo logs in with LoginFB, SetFriends, then Home shows the player.
 	[Fact]
 	public void FacebookLogin_FromPageAnswer_LogsInAndHomeShowsPlayer()
 	{
@@ -105,7 +105,7 @@ public class ServerTests : GameTest, IDisposable
 		Assert.NotNull(Global.userTextures);
 	}
 
-	// Job 28 (and LoginFB with SetFriends): friends with a record come from FBTrackFriends with their times.
+	// LoginFB with SetFriends; friends with a record come from FBTrackFriends with their times.
 	[Fact]
 	public void FriendsWithRecord_FromServer_ShowTheirTimes()
 	{
@@ -132,7 +132,7 @@ public class ServerTests : GameTest, IDisposable
 		Assert.False(b.messages.text.renderer.enabled);
 	}
 
-	// Job 29: Connect goes online (logged in when a nickname is kept); OfflineMode goes back to the local player.
+	// Connect goes online (logged in when a nickname is kept); OfflineMode goes back to the local player.
 	[Theory]
 	[InlineData(true)]
 	[InlineData(false)]
@@ -153,7 +153,7 @@ public class ServerTests : GameTest, IDisposable
 		Assert.False(PlayerPrefs.HasKey("nickname"));
 	}
 
-	// Job 30: login by nickname; an empty one is refused with InvalidUser.
+	// Login by nickname; an empty one is refused with InvalidUser.
 	[Theory]
 	[InlineData("ana", true)]
 	[InlineData("", false)]
@@ -171,7 +171,7 @@ public class ServerTests : GameTest, IDisposable
 		else AssertShown(b, AlertMessages.InvalidUser());
 	}
 
-	// Job 30 (SetFBFriendsDirect) and 34 (GetFriendsFacebook): friends set directly are the ones ranked.
+	// SetFBFriendsDirect and GetFriendsFacebook: friends set directly are the ones ranked.
 	[Fact]
 	public void SetFBFriendsDirect_FriendsThenListedWithTheirTime()
 	{
@@ -196,7 +196,7 @@ public class ServerTests : GameTest, IDisposable
 		Assert.Equal(55.0, Convert.ToDouble(friend["time"]));
 	}
 
-	// Job 31: the UDID is sent once per player, and marked sent only when the server answered.
+	// The UDID is sent once per player, and marked sent only when the server answered.
 	[Theory]
 	[InlineData(true)]
 	[InlineData(false)]
@@ -212,7 +212,7 @@ public class ServerTests : GameTest, IDisposable
 		Assert.Equal(reachable, Host.Lines.Contains("[log] Ja mandou UDID antes."));
 	}
 
-	// Job 32: the server refuses an address without '@'.
+	// The server refuses an address without '@'.
 	[Theory]
 	[InlineData("ana@example.com", true)]
 	[InlineData("ana.example.com", false)]
@@ -224,7 +224,7 @@ public class ServerTests : GameTest, IDisposable
 		AssertShown(b, sent ? AlertMessages.EmailSent() : AlertMessages.EmailSentError());
 	}
 
-	// Job 33: SetTime keeps the best local time and sums it; the server ranks the uploaded (encoded) time.
+	// SetTime keeps the best local time and sums it; the server ranks the uploaded (encoded) time.
 	[Fact]
 	public void SetTime_KeepsBestLocally_ServerRanksUpload()
 	{
@@ -246,7 +246,7 @@ public class ServerTests : GameTest, IDisposable
 		Assert.Equal(62.5, Convert.ToDouble(me["time"]));
 	}
 
-	// Job 33 (times re-sent on login, OnUpdatePlayerData once after all their answers) and 34 (GetAllTracksTimes).
+	// Times re-sent on login, OnUpdatePlayerData once after all their answers, and GetAllTracksTimes.
 	[Fact]
 	public void Login_ResendsStoredTimes_AllTracksTimesReturnsThem()
 	{
@@ -296,7 +296,7 @@ public class ServerTests : GameTest, IDisposable
 		Assert.Equal(18, raisedAfter.First());
 	}
 
-	// Job 33/34: the global time goes up only once every track has a time; top 100 overall unlocks GlobalRanking100.
+	// The global time goes up only once every track has a time; top 100 overall unlocks GlobalRanking100.
 	[Theory]
 	[InlineData(17, true)]
 	[InlineData(16, false)]
@@ -318,7 +318,7 @@ public class ServerTests : GameTest, IDisposable
 		Assert.Equal(sent, PlayerPrefs.HasKey("1_GlobalRanking100"));
 	}
 
-	// Job 34: the report's ranking unlocks the city's achievement for a place within the top 100.
+	// The report's ranking unlocks the city's achievement for a place within the top 100.
 	[Theory]
 	[InlineData("sp-2", 99, "RankingSP", true)]
 	[InlineData("sp-2", 100, "RankingSP", false)]
@@ -349,7 +349,7 @@ public class ServerTests : GameTest, IDisposable
 		Assert.Equal(unlocked, PlayerPrefs.HasKey(Id + "_" + achievement));
 	}
 
-	// Job 35: the achievements' lock string goes to the server; sent with a time in one frame (as the
+	// The achievements' lock string goes to the server; sent with a time in one frame (as the
 	// report does), each answer reaches its own caller.
 	[Fact]
 	public void SendAchievements_SendsLockString()
@@ -401,7 +401,7 @@ public class ServerTests : GameTest, IDisposable
 		AssertShown(b, connect);
 	}
 
-	// Job 35: a server that cannot be reached sets the game offline and shows the connect message.
+	// A server that cannot be reached sets the game offline and shows the connect message.
 	[Theory]
 	[InlineData("Connect")]
 	[InlineData("GetRanking")]
