@@ -7,7 +7,7 @@ public class SoundController : MonoBehaviour
 	private AudioClip AlarmClip;
 	public AudioSource Alarm;
  
-	private AudioClip E;
+	private AudioClip EngineClip;
 	public AudioSource EAudio;
  
 	public float EVolume = 1f;
@@ -21,22 +21,22 @@ public class SoundController : MonoBehaviour
 	{
 		// Global.player must name both the "<player>Player" object and the "Motor<player>" engine
 		// clip resource.
-		GameObject gameObject = GameObject.Find(Global.player+"Player");
-		this.car = gameObject.GetComponent<Car>();
-		this.E = Resources.Load("Motor"+Global.player) as AudioClip;
+		GameObject playerObject = GameObject.Find(Global.player+"Player");
+		this.car = playerObject.GetComponent<Car>();
+		this.EngineClip = Resources.Load("Motor"+Global.player) as AudioClip;
  
 		this.AlarmClip = Resources.Load("alarme") as AudioClip;
-		this.Alarm = base.gameObject.AddComponent("AudioSource") as AudioSource;
+		this.Alarm = gameObject.AddComponent("AudioSource") as AudioSource;
 		this.Alarm.clip = this.AlarmClip;
 		this.Alarm.loop = true;
 		this.Alarm.playOnAwake = true;
 		// Both sources start silent. Only FixedUpdate raises their volume, and only while racing.
 		this.Alarm.volume = 0f;
  
-		this.EAudio = base.gameObject.AddComponent("AudioSource") as AudioSource;
+		this.EAudio = gameObject.AddComponent("AudioSource") as AudioSource;
 		this.EAudio.loop = true;
 		this.EAudio.playOnAwake = true;
-		this.EAudio.clip = this.E;
+		this.EAudio.clip = this.EngineClip;
 		this.EAudio.volume = 0f;
 	}
  
@@ -44,25 +44,25 @@ public class SoundController : MonoBehaviour
 	{
 		if (RaceInfo.isRacing)
 		{
-			int num = 0;
-			float num2 = 0f;
-			// Above MAX_SPEED, num2 becomes the fraction of the turbo range used. For example,
+			int gear = 0;
+			float speedRatio = 0f;
+			// Above MAX_SPEED, speedRatio becomes the fraction of the turbo range used. For example,
 			// with MAX_SPEED 100 and MAX_SPEED_TURBO 150, a speed of 125 gives 0.5.
 			if (this.car.currentSpeed > this.car.MAX_SPEED)
 			{
-				num = 1;
-				num2 = (this.car.currentSpeed - this.car.MAX_SPEED) / (this.car.MAX_SPEED_TURBO - this.car.MAX_SPEED);
+				gear = 1;
+				speedRatio = (this.car.currentSpeed - this.car.MAX_SPEED) / (this.car.MAX_SPEED_TURBO - this.car.MAX_SPEED);
  
-				this.Alarm.pitch = 0.5f + num2;
+				this.Alarm.pitch = 0.5f + speedRatio;
 				if (this.car.jumping || !Global.bEffect || RaceInfo.hasFinishedRace)
 				{
 					this.Alarm.volume = Mathf.Lerp(this.Alarm.volume, 0f, 1f * Time.deltaTime);
 				}
-				else if (num2 > 0.5f)
+				else if (speedRatio > 0.5f)
 				{
 					// The alarm sounds only past half the turbo range, rising to 0.15 at full
 					// turbo.
-					this.Alarm.volume = (num2 - 0.5f) * 0.3f;
+					this.Alarm.volume = (speedRatio - 0.5f) * 0.3f;
 				}
 				else
 				{
@@ -71,25 +71,25 @@ public class SoundController : MonoBehaviour
 			}
 			else
 			{
-				num2 = this.car.currentSpeed / this.car.MAX_SPEED;
-				num = 0;
+				speedRatio = this.car.currentSpeed / this.car.MAX_SPEED;
+				gear = 0;
 				this.Alarm.pitch = 0f;
 				this.Alarm.volume = 0f;
 			}
  
-			float num3 = 0f;
-			if (num == 0)
+			float pitch = 0f;
+			if (gear == 0)
 			{
 				// Engine pitch runs 0.3–1.2 at normal speed and 1–2 in turbo.
-				num3 = Mathf.Lerp(this.idlePitch, this.highPitchFirst, num2);
+				pitch = Mathf.Lerp(this.idlePitch, this.highPitchFirst, speedRatio);
 			}
-			else if (num == 1)
+			else if (gear == 1)
 			{
-				num3 = Mathf.Lerp(this.startPitch, this.highPitchSecond, num2);
+				pitch = Mathf.Lerp(this.startPitch, this.highPitchSecond, speedRatio);
 			}
  
-			this.SetPitch(num3);
-			this.SetVolume(num3);
+			this.SetPitch(pitch);
+			this.SetVolume(pitch);
 		}
 	}
  
@@ -102,17 +102,17 @@ public class SoundController : MonoBehaviour
 	{
 		// Maps pitch 1–2 onto a 0–1 blend. Mathf.Lerp clamps t, so any normal-speed pitch below 1
 		// gives 0.89 × EVolume.
-		float num = Mathf.Lerp(0f, 1f, (pitch - this.startPitch) / (this.highPitchSecond - this.startPitch));
-		float num2 = Mathf.Lerp(this.EVolume * 0.89f, this.EVolume, num);
+		float turboBlend = Mathf.Lerp(0f, 1f, (pitch - this.startPitch) / (this.highPitchSecond - this.startPitch));
+		float targetVolume = Mathf.Lerp(this.EVolume * 0.89f, this.EVolume, turboBlend);
 		if (this.car.jumping || !Global.bEffect || RaceInfo.hasFinishedRace)
 		{
 			this.EAudio.volume = Mathf.Lerp(this.EAudio.volume, 0f, 1f * Time.deltaTime);
 		}
 		else
 		{
-			// The target is num2 while accelerating and 0.8 × num2 otherwise. The volume eases
-			// toward it at a rate of 1 × deltaTime per step.
-			this.EAudio.volume = Mathf.Lerp(this.EAudio.volume, num2 * 0.8f + num2 * 0.2f * Mathf.Clamp01((float)((!this.car.accelerating) ? 0 : 1)), 1f * Time.deltaTime);
+			// The target is targetVolume while accelerating and 0.8 × targetVolume otherwise. The
+			// volume eases toward it at a rate of 1 × deltaTime per step.
+			this.EAudio.volume = Mathf.Lerp(this.EAudio.volume, targetVolume * 0.8f + targetVolume * 0.2f * Mathf.Clamp01(this.car.accelerating ? 1 : 0), 1f * Time.deltaTime);
 		}
 	}
 }
