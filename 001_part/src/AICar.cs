@@ -63,7 +63,7 @@ public class AICar : MonoBehaviour {
 		newPosition = newPosition * Time.deltaTime;
         CollisionFlags flags = controller.Move(newPosition);
         // The kart counts as grounded only when this Move touched something below.
-        grounded = (((int)flags&(int)CollisionFlags.CollidedBelow) != 0);
+        grounded = ((flags&CollisionFlags.CollidedBelow) != 0);
         // On the ground the fall starts again from rest.
         if(grounded && verticalSpeed < 0) verticalSpeed = 0;
 		eulerCar = sombraTransform.localEulerAngles;

@@ -9,7 +9,7 @@ public class CarCollider : MonoBehaviour {
 	
     private void OnTriggerEnter(Collider collInfo)
     {
-		GameObject a = GameObject.Find("" + collInfo.name);
+		GameObject a = GameObject.Find(collInfo.name);
 		car = a.GetComponent<Car>();
 	
 		// Only karts named 0Player to 4Player jump, and the ramp passes its own object name to

@@ -40,7 +40,7 @@ public class FacebookPost : MonoBehaviour {
 	
 	void Start(){
 		backend = GameObject.Find("Backend").GetComponent<Backend>();
-		GameObject go = GameObject.Find("AudioContainer") as GameObject;
+		GameObject go = GameObject.Find("AudioContainer");
 		audioController = go.GetComponent<AudioController>();
 		
 		//renderiza foto do corredor

@@ -25,7 +25,7 @@ public class LoadFacebookAvatar : MonoBehaviour {
 	private SelecaoFriendFacebook selecaoFriendFacebook;
 	
 	public IEnumerator renderFriendButton ( string pId, string pName, int pIndex, string pTempo ) {
-		GameObject goPai = GameObject.Find("FacebookFriendsPainel") as GameObject;
+		GameObject goPai = GameObject.Find("FacebookFriendsPainel");
 		selecaoFriendFacebook = goPai.GetComponent<SelecaoFriendFacebook>();
 		
 		index = pIndex;
@@ -53,13 +53,13 @@ public class LoadFacebookAvatar : MonoBehaviour {
 		if(Global.isFriendWithRecord){
 			// Names longer than 6 characters keep 5 and gain a dot, so "Roberto" becomes "ROBER.";
 			// without a record, names longer than 12 keep 11 plus "...".
-			nome = (pName.Length > 6)?  "" + pName.Substring(0, 5) + "." : pName;
+			nome = (pName.Length > 6)?  pName.Substring(0, 5) + "." : pName;
 			nome = nome.ToUpper();
 			
 			friendNameWithRecord.Text = nome;
-			txtTempo.Text = "" + Utils.FormatTime(Convert.ToSingle(pTempo));
+			txtTempo.Text = Utils.FormatTime(Convert.ToSingle(pTempo));
 		}else{
-			nome = (pName.Length > 12)?  "" + pName.Substring(0, 11) + "..." : pName;
+			nome = (pName.Length > 12)?  pName.Substring(0, 11) + "..." : pName;
 			nome = nome.ToUpper();
 			
 			friendName.Text = nome;

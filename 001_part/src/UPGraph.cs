@@ -296,7 +296,7 @@ public class UPGraph : MonoBehaviour {
 			for(int tr = 0;tr<3;tr++){
 				float titleXOffset = 0f;
 				for(int td=0;td<5;td++){
-					GameObject friendPrefab = GameObject.Find("friendPrefab"+page) as GameObject;
+					GameObject friendPrefab = GameObject.Find("friendPrefab"+page);
 					if(page < localFriends.Count){
 						IDictionary item = localFriends[page] as IDictionary;
 						string id = "" + item["uid"];
