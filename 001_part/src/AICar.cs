@@ -102,14 +102,11 @@ public class AICar : MonoBehaviour {
 	}
 	
 	public void NavigateTowardsWaypoint() {
-		Vector3 relativevPos = new Vector3(0.0f,0.0f,0.0f);
-		int waypointLength = 0;
-		
-		waypointLength = this.waypoints.Length ;
+		int waypointLength = this.waypoints.Length;
 		
 		tw = this.waypoints[currentWaypoint];
 		
-		relativevPos = this.transform.InverseTransformPoint(new Vector3(tw.position.x, this.transform.position.y, tw.position.z));
+		Vector3 relativevPos = this.transform.InverseTransformPoint(new Vector3(tw.position.x, this.transform.position.y, tw.position.z));
 		
 		// Steering is the sideways share of the direction to the waypoint times 3 * MAX_SPEED.
 		// With MAX_SPEED 5, a waypoint straight to the side turns the kart 15 degrees per second.

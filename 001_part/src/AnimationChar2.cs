@@ -175,7 +175,6 @@ public class AnimationChar2 : MonoBehaviour
 
         float decay = 1f;
         float playingBlendWeight = 1f;
-        float blTime = 0.1f;
         // Every pose first eases toward 0. The branches below raise only the poses that match the
         // current state, so the unused poses fade out.
         charAnimation.animation["TurboEsquerda"].weight = Mathf.Lerp(charAnimation.animation["TurboEsquerda"].weight, 0, playingBlendWeight * Time.deltaTime);

@@ -758,8 +758,7 @@ public class Backend : MonoBehaviour {
 			isGlobalRanking = true;
 		}
 		
-		var list = new List<object>();
-		list = (List<object>)MiniJSON.Json.Deserialize(response);
+		var list = (List<object>)MiniJSON.Json.Deserialize(response);
 		
 		CheckRankingAchievements(list, isGlobalRanking);
 		
@@ -818,8 +817,7 @@ public class Backend : MonoBehaviour {
 		
 		string response = www.text;
 		
-		var list = new List<object>();
-		list = (List<object>)MiniJSON.Json.Deserialize(response);
+		var list = (List<object>)MiniJSON.Json.Deserialize(response);
 		
 		messages.HideMessage();
 		

@@ -66,26 +66,23 @@ public class TracksManager : MonoBehaviour {
 			}
 		}
 		
-		//id num aleatorio gerado
-		var id = npcId;
-		
 		//if grand prix
 		if (Global.gameModes == "grandPrix") {
 			for (int i = 0; i < 5; i++) {
-				// Grid slot i gets car id[i], so the grid order is shuffled for every grand prix
+				// Grid slot i gets car npcId[i], so the grid order is shuffled for every grand prix
 				// race.
-				player[id[i]].playerCar.transform.position = vLevel[(RaceInfo.ID % 6)].vTransform[i].transform.position;
+				player[npcId[i]].playerCar.transform.position = vLevel[(RaceInfo.ID % 6)].vTransform[i].transform.position;
 				
-				Car auxCar = player[id[i]].playerCar.GetComponent<Car>();
-				player[id[i]].car = auxCar;
+				Car auxCar = player[npcId[i]].playerCar.GetComponent<Car>();
+				player[npcId[i]].car = auxCar;
 				auxCar.heading = vLevel[(RaceInfo.ID % 6)].rotacao;
 				// The starting direction equals the heading, so the car faces along the grid
 				// rotation.
 				auxCar.direction = auxCar.heading;
 				
-				player[id[i]].playerContainer.transform.position = vLevel[(RaceInfo.ID % 6)].vTransform[i].transform.position;
-				player[id[i]].playerHit.transform.position = vLevel[(RaceInfo.ID % 6)].vTransform[i].transform.position;
-				player[id[i]].playerPlane.transform.rotation = vLevel[(RaceInfo.ID % 6)].vTransform[i].transform.rotation;
+				player[npcId[i]].playerContainer.transform.position = vLevel[(RaceInfo.ID % 6)].vTransform[i].transform.position;
+				player[npcId[i]].playerHit.transform.position = vLevel[(RaceInfo.ID % 6)].vTransform[i].transform.position;
+				player[npcId[i]].playerPlane.transform.rotation = vLevel[(RaceInfo.ID % 6)].vTransform[i].transform.rotation;
 			}
 		} else { //else TimeTrial Mode - SOZINHO!
 			// In the other modes only the player's car is placed, on grid slot 0.
@@ -196,8 +193,7 @@ public class TracksManager : MonoBehaviour {
 	/// underscore makes the indexing throw.
 	/// </summary>
 	public void Check(string colliderName) {
-		string[] tempStrings = new string[2];		
-		tempStrings = colliderName.Split('_');
+		string[] tempStrings = colliderName.Split('_');
 		raceControl.actualCheckpoint = Convert.ToInt32(tempStrings[1]);
 		
 		// Only the expected next checkpoint counts, so a hit out of order or a repeated hit does

@@ -67,9 +67,8 @@ public class UPGraph : MonoBehaviour {
 	}
 	
 	public void SetFBUserDataFromJS(string data) {
-		string[] result = new string[3];
 		// Four '%' fields are expected; the picture URL at index 2 is not read.
-		result = data.Split ('%');
+		string[] result = data.Split ('%');
 		
 		UserFBID = result[0];
 		Global.myId = UserFBID;
@@ -86,10 +85,9 @@ public class UPGraph : MonoBehaviour {
 	public void FacebookPost(string message){
 		Debug.Log("FacebookPost");
 		debug.text = debug.text + "FacebookPost\n ";
-		string[] messageResult = new string[2];
 		// The message needs a '#': the part before it and the part after it become the first two
 		// postToFeed arguments, and without one messageResult[1] throws.
-		messageResult = message.Split ('#');
+		string[] messageResult = message.Split ('#');
 		string imgIcone = string.Empty;
 		// Integer Random.Range leaves out its upper bound, so ico is 0, 1 or 2 and each icon is
 		// equally likely.
@@ -203,7 +201,6 @@ public class UPGraph : MonoBehaviour {
 		// Copies the backend's List<object> into an ArrayList, the type Global.friendsWithRecord
 		// holds.
 		for (int i = 0; i < list.Count; ++i) {
-			IDictionary item = list[i] as IDictionary;
 			localFriends.Add(list[i]);
 		}
 
@@ -219,8 +216,7 @@ public class UPGraph : MonoBehaviour {
 	}
 	
 	public void SetFBFriendsFromJS(string data) {
-		IDictionary<string, object> result = null;
-		result = JSON.ParseJSON(data);
+		IDictionary<string, object> result = JSON.ParseJSON(data);
 		
 		// The reply is an object whose "data" array holds one dictionary per friend, with uid and
 		// name.
@@ -276,8 +272,7 @@ public class UPGraph : MonoBehaviour {
 		
 		// Shows page over pages: with 31 friends on page index 1 it reads "2/3", because 31/15f is
 		// about 2.07 and rounds up to 3.
-		string txtPaginacaoStr = ""+(page+1)+"/"+Mathf.Ceil(localFriends.Count/15f);
-		txtPaginacao.Text = txtPaginacaoStr;
+		txtPaginacao.Text = ""+(page+1)+"/"+Mathf.Ceil(localFriends.Count/15f);
 		
 		if(localFriends.Count <= 0){
 			if(GameOptions.Instance.Language == GameOptions.LANGUAGE_PORTUGUESE){
