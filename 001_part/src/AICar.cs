@@ -106,15 +106,15 @@ public class AICar : MonoBehaviour {
 		
 		tw = this.waypoints[currentWaypoint];
 		
-		Vector3 relativevPos = this.transform.InverseTransformPoint(new Vector3(tw.position.x, this.transform.position.y, tw.position.z));
+		Vector3 relativePos = this.transform.InverseTransformPoint(new Vector3(tw.position.x, this.transform.position.y, tw.position.z));
 		
 		// Steering is the sideways share of the direction to the waypoint times 3 * MAX_SPEED.
 		// With MAX_SPEED 5, a waypoint straight to the side turns the kart 15 degrees per second.
-		this.inputSteer = relativevPos.x / relativevPos.magnitude * (MAX_SPEED * 3) * Time.deltaTime;
+		this.inputSteer = relativePos.x / relativePos.magnitude * (MAX_SPEED * 3) * Time.deltaTime;
 	
 		
 		// Within 10 units the kart takes the next waypoint, wrapping to 0 after the last one.
-		if(relativevPos.magnitude < 10){
+		if(relativePos.magnitude < 10){
 			this.currentWaypoint++;
 			if (currentWaypoint >= waypointLength) {
 				this.currentWaypoint = 0;

@@ -91,7 +91,7 @@ public class GameAchievements
 			// that order.
 			tempAchievementsUnlocked.Add(achieve.GetName());
 			
-			CheckAchiemeventsExtras(achieve);
+			CheckAchievementsExtras(achieve);
 			AchievementUnlocked(achieve);
 		}
 	}
@@ -102,7 +102,7 @@ public class GameAchievements
 	/// First-place, GoodLander and NoCollision add a wallpaper message. Drift and UnlockDF add a
 	/// papertoy message. Other names add nothing.
 	/// </summary>
-	void CheckAchiemeventsExtras(Achievement item)
+	void CheckAchievementsExtras(Achievement item)
     {
         switch(item.name)
         {

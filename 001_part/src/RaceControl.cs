@@ -80,17 +80,17 @@ public class RaceControl : MonoBehaviour
 			// are ranked by ascending distNextWay. Example: one car at 7, and the player (2.0) and
 			// another car (5.0) at 6, gives position 2.
 			for(int auxWaypointIndex = auxBestNumWaypoint; auxWaypointIndex >=  car[Global.player].countWaypoint; auxWaypointIndex--){
-				List<float> waypoinList = new List<float>();
+				List<float> waypointList = new List<float>();
 				for(int i = 0; i < 5; i++){
 					if(car[i].countWaypoint == auxWaypointIndex){
-						waypoinList.Add(car[i].distNextWay);
+						waypointList.Add(car[i].distNextWay);
 					}
 				}
-				if(waypoinList.Count > 0){
-					waypoinList.Sort();
-					for(int i = 0; i < waypoinList.Count; i++){
+				if(waypointList.Count > 0){
+					waypointList.Sort();
+					for(int i = 0; i < waypointList.Count; i++){
 						tempPosicao++;
-						if(waypoinList[i] == car[Global.player].distNextWay){
+						if(waypointList[i] == car[Global.player].distNextWay){
 							minhaPosicao = tempPosicao;
 						}
 					}

@@ -53,14 +53,14 @@ public class UPFriendSelector : MonoBehaviour {
 	/// friendPrefab44.
 	/// </summary>
 	public void removeFriends(){
-		int page = this.page * 15;
+		int slot = this.page * 15;
 		for(int tr = 0; tr < 3; tr++){
 			for(int td = 0; td < 5; td++){
-				GameObject destroyObj = GameObject.Find("friendPrefab"+page);
+				GameObject destroyObj = GameObject.Find("friendPrefab"+slot);
 				if(destroyObj != null){
 					Destroy(destroyObj);
 				}
-				page++;
+				slot++;
 			}
 		}
 	}

@@ -285,15 +285,15 @@ public class UPGraph : MonoBehaviour {
 			// Slot numbers start at page*15 and cover 15 cells in 3 rows of 5, so page 1 fills
 			// slots 15 to 29. Each button is named friendPrefab plus its slot, so later calls can
 			// reuse or remove it.
-			int page = this.page * 15;
+			int slot = this.page * 15;
 			int titleYOffset = 0;
 			//monta friends
 			for(int tr = 0;tr<3;tr++){
 				float titleXOffset = 0f;
 				for(int td=0;td<5;td++){
-					GameObject friendPrefab = GameObject.Find("friendPrefab"+page);
-					if(page < localFriends.Count){
-						IDictionary item = localFriends[page] as IDictionary;
+					GameObject friendPrefab = GameObject.Find("friendPrefab"+slot);
+					if(slot < localFriends.Count){
+						IDictionary item = localFriends[slot] as IDictionary;
 						string id = "" + item["uid"];
 						string name = "" + item["name"];
 						string tempo = string.Empty;	
@@ -304,18 +304,18 @@ public class UPGraph : MonoBehaviour {
 						
 						if(friendPrefab == null){
 							friendPrefab = Instantiate(FriendPrefab.gameObject, new Vector3(0, 0, 0), Quaternion.identity) as GameObject;
-							friendPrefab.name = "friendPrefab"+page;
+							friendPrefab.name = "friendPrefab"+slot;
 							friendPrefab.transform.parent = ContainerFriends.transform;
 							// Position is set only when the button is created. The column step is
 							// 25 plus 21.1 and the row step is 25 plus 27, so column 2 of row 1
 							// sits at (92.2, -52, -4).
 							friendPrefab.transform.localPosition = new Vector3((td*friendButtonWidth) + titleXOffset, -(titleYOffset + (tr * friendButtonHeight)), -4);
 						}
-						LoadFacebookAvatar lBtnNfl = friendPrefab.GetComponentInChildren<LoadFacebookAvatar>(); 
+						LoadFacebookAvatar avatar = friendPrefab.GetComponentInChildren<LoadFacebookAvatar>(); 
 						
 						// The slot number is passed as the list index that
 						// LoadFacebookAvatar.mSelect uses to read this friend back.
-						StartCoroutine(lBtnNfl.renderFriendButton (id, name, page, tempo) );
+						StartCoroutine(avatar.renderFriendButton (id, name, slot, tempo) );
 					}else{
 						// Slots past the end of the list lose any button left from a longer list.
 						if(friendPrefab != null){
@@ -323,7 +323,7 @@ public class UPGraph : MonoBehaviour {
 						}
 					}
 						
-					page++;
+					slot++;
 					titleXOffset += 21.1f;
 				}
 				titleYOffset += 27;
@@ -333,14 +333,14 @@ public class UPGraph : MonoBehaviour {
 	
 	public void removeFriends(){
 		// Removes the 15 buttons named for the current page.
-		int page = this.page * 15;
+		int slot = this.page * 15;
 		for(int tr = 0; tr < 3; tr++){
 			for(int td = 0; td < 5; td++){
-				GameObject destroyObj = GameObject.Find("friendPrefab"+page);
+				GameObject destroyObj = GameObject.Find("friendPrefab"+slot);
 				if(destroyObj != null){
 					Destroy(destroyObj);
 				}
-				page++;
+				slot++;
 			}
 		}
 	}
