@@ -47,7 +47,7 @@ public class MenuTests : GameTest
 	}
 
 	// The achievement objects (Backend, pop-up).
-	static AchievementMessage Achieves()
+	static AchievementMessage AchievementPopup()
 	{
 		Scenes.Common();
 		Host.Step();
@@ -259,7 +259,7 @@ public class MenuTests : GameTest
 	[Fact]
 	public void Achievement_UnlocksOnceWithItsPopUps()
 	{
-		AchievementMessage popup = Achieves();
+		AchievementMessage popup = AchievementPopup();
 		GameAchievements.Instance.UnlockAchievement("GoodLander");
 		Assert.False(GameAchievements.Instance.GetAchievement("GoodLander").locked);
 		Assert.Equal("0,0,0,0,0,1" + string.Concat(Enumerable.Repeat(",0", 13)), PlayerPrefs.GetString("1_achieves"));
@@ -290,11 +290,11 @@ public class MenuTests : GameTest
 		string file = Path.GetTempFileName();
 		System.Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", file);
 		try {
-			AchievementMessage popup = Achieves();
+			AchievementMessage popup = AchievementPopup();
 			GameAchievements.Instance.UnlockAchievement("Drift3Secs");
 			Get<Backend>("Backend").SendAchievements(1);
 			Host.Reset(); // a new start: the prefs are read from the file again
-			popup = Achieves();
+			popup = AchievementPopup();
 			Assert.False(GameAchievements.Instance.GetAchievement("Drift3Secs").locked);
 			Assert.Equal("1", PlayerPrefs.GetString("1_achieves").Split(',')[11]);
 			popup.text.Text = "";
@@ -310,7 +310,7 @@ public class MenuTests : GameTest
 	[Fact]
 	public void AchievementsCleared_IsTrueOnce()
 	{
-		Achieves();
+		AchievementPopup();
 		List<Achievement> all = GameAchievements.Instance.achievements.Cast<Achievement>().ToList();
 		foreach (Achievement a in all.Skip(1)) a.Unlock();
 		Assert.False(GameAchievements.Instance.isAchievementsCleared());
@@ -326,7 +326,7 @@ public class MenuTests : GameTest
 	public void Messages_InTheLanguageForTheirTime(string lang, string loading, string connect, string achievement)
 	{
 		GameOptions.Instance.SetLanguage(lang);
-		Achieves();
+		AchievementPopup();
 		NetMessages m = Get<NetMessages>("BackendMessages");
 		m.ShowMessage(AlertMessages.Loading());
 		Host.Run(5);
