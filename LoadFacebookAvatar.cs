@@ -72,9 +72,9 @@ public class LoadFacebookAvatar : MonoBehaviour {
 		if( (Global.isFriendWithRecord && friendNameWithRecord.Text != string.Empty) || 
 			(!Global.isFriendWithRecord && friendName.Text != string.Empty) )
 		{
-			TextureLoader txt = Global.textures[id] as TextureLoader;
+			TextureLoader friendTex = Global.textures[id] as TextureLoader;
 			
-			Global.friendTexture = txt.texture;
+			Global.friendTexture = friendTex.texture;
 			
 			IDictionary data;
 			
